@@ -525,8 +525,10 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 			// only this form.
 			e.Cancel = !quitable;
 
-			if (!e.Cancel)
+			// Application.Exit raises Closing again; the flag lets that second pass only close.
+			if (!e.Cancel && !_hasShutDownStarted)
 			{
+				_hasShutDownStarted = true;
 				Application.Exit();
 			}
 		}
