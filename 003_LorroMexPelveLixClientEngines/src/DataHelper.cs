@@ -3,7 +3,7 @@ using System.Globalization;
 using System.IO;
 using System.Reflection;
 using System.Data;
-using System.Data.OleDb;
+using System.Data.Common;
 using System.IO.IsolatedStorage;
 using Microsoft.Win32;
 using LorroMex.PelveLix.Client.Common;
@@ -97,7 +97,9 @@ namespace LorroMex.PelveLix.Client.Engines
 			IDbConnection connection = null;
 			try
 			{
-				connection = new OleDbConnection(connString);
+				// The exe's .config maps this provider name to the provider that opens the file.
+				connection = DbProviderFactories.GetFactory("Microsoft.Jet.OLEDB.4.0").CreateConnection();
+				connection.ConnectionString = connString;
 				connection.Open();
 			}
 			catch(Exception e)
@@ -201,11 +203,11 @@ namespace LorroMex.PelveLix.Client.Engines
 									}
 								}
 								
-								// Reads the non-public m_RootDir field by reflection to get the
+								// Reads the non-public Root property (Mono's) by reflection to get the
 								// physical folder, because Jet needs a real file path. If the
-								// field is absent, the exception is logged and the location stays
+								// property is absent, the exception is logged and the location stays
 								// null.
-								string rootDir = (string) store.GetType().InvokeMember("m_RootDir", BindingFlags.GetField | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, store, null, CultureInfo.InvariantCulture);
+								string rootDir = (string) store.GetType().InvokeMember("Root", BindingFlags.GetProperty | BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, store, null, CultureInfo.InvariantCulture);
 								_privateFileLocation = Path.Combine(rootDir, SHADOW_COPY_DEFINITION_FILE);
 							}
 						}
