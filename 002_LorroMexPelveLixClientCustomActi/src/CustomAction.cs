@@ -76,8 +76,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
         /// </summary>
         /// <param name="actions">The action collection.</param>
         /// <param name="path">The path.</param>
-        /// <param name="fileName">Name of the file.</param>
-        protected static void AddFileSystemAction(ref IActionCollection actions, string path, string fileName)
+        /// <param name="fileName">Name of the file; none means the whole folder.</param>
+        protected static void AddFileSystemAction(ref IActionCollection actions, string path, string fileName = null)
         {
             if (actions == null)
             {
@@ -142,8 +142,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
         /// <param name="actions">The action collection.</param>
         /// <param name="hive">The hive.</param>
         /// <param name="path">The path.</param>
-        /// <param name="key">The key.</param>
-        protected static void AddRegistryAction(ref IActionCollection actions, RegistryHive hive, string path, string key)
+        /// <param name="key">The key; none means the whole registry key.</param>
+        protected static void AddRegistryAction(ref IActionCollection actions, RegistryHive hive, string path, string key = null)
         {
             if (actions == null)
             {

@@ -53,8 +53,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
         }
 
         /// <summary>
-        /// Version-info substrings compared with lowercased fields, so entries must already be
-        /// lowercase to match.
+        /// Version-info substrings, lowercased and compared with lowercased fields, so any casing
+        /// matches.
         /// </summary>
         protected virtual string[] Keywords
         {
@@ -356,7 +356,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                 System.Diagnostics.FileVersionInfo fv = System.Diagnostics.FileVersionInfo.GetVersionInfo(file);
                                                 if(fv != null)
                                                 {
-                                                    keyword = this.Keywords[i2];
+                                                    keyword = StringHelper.ToLower(this.Keywords[i2]);
                                                     // StringHelper.ToLower must accept the null fields
                                                     // that FileVersionInfo returns for missing entries.
                                                     // A match on any one field is enough.

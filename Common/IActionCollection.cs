@@ -1,0 +1,35 @@
+namespace LorroMex.PelveLix.Client.Common
+{
+	/// <summary>
+	/// A list of items read by index, as the action collections are.
+	/// </summary>
+	public interface IItemCollection<T>
+	{
+		/// <summary>Gets the number of items.</summary>
+		int Count { get; }
+
+		/// <summary>Gets whether the collection holds no item.</summary>
+		bool IsEmpty { get; }
+
+		/// <summary>Gets the item at the index.</summary>
+		T this[int index] { get; }
+
+		/// <summary>Adds an item at the end.</summary>
+		void Add(T item);
+	}
+
+	/// <summary>The actions of a definition or of a custom action's scan.</summary>
+	public interface IActionCollection : IItemCollection<IAction>
+	{
+	}
+
+	/// <summary>The files of a file system action.</summary>
+	public interface IFileEntryCollection : IItemCollection<IFileEntry>
+	{
+	}
+
+	/// <summary>The values of a registry action.</summary>
+	public interface IRegistryKeyCollection : IItemCollection<IRegistryKey>
+	{
+	}
+}

@@ -1,0 +1,120 @@
+/*
+ * Stand-in for Kernel32.dll on Linux (bin/libKernel32.so): FindFirstFile, FindNextFile and FindClose list
+ * a real folder with a Windows wildcard ("*.*" is everything, letters match in any case), "." and ".."
+ * included as on Windows. WIN32_FIND_DATA is laid out as Mono marshals the C# struct with CharSet.Auto:
+ * UTF-8 char arrays of MAX_PATH and 14 bytes. Handles are small ints, as the C# declares them.
+ */
+#define _GNU_SOURCE
+#include <dirent.h>
+#include <fnmatch.h>
+#include <stdint.h>
+#include <stdio.h>
+#include <stdlib.h>
+#include <string.h>
+#include <sys/stat.h>
+
+#define MAX_PATH 260
+#define MAX_SEARCHES 256
+#define FILE_ATTRIBUTE_DIRECTORY 16
+#define FILE_ATTRIBUTE_NORMAL 128
+
+typedef struct { uint32_t low, high; } FILETIME;
+
+typedef struct {
+	uint32_t dwFileAttributes;
+	FILETIME ftCreationTime, ftLastAccessTime, ftLastWriteTime;
+	uint32_t nFileSizeHigh, nFileSizeLow, dwReserved0, dwReserved1;
+	char cFileName[MAX_PATH];
+	char cAlternateFileName[14];
+} WIN32_FIND_DATA;
+
+typedef struct {
+	DIR *dir;
+	char folder[4096];
+	char pattern[MAX_PATH];
+} Search;
+
+static Search *searches[MAX_SEARCHES];
+
+static FILETIME ToFileTime(time_t t)
+{
+	uint64_t ticks = ((uint64_t)t + 11644473600ULL) * 10000000ULL;
+	FILETIME ft = { (uint32_t)ticks, (uint32_t)(ticks >> 32) };
+	return ft;
+}
+
+/* Fills data with the next entry that matches the pattern; 0 when there is none. */
+static int Next(Search *s, WIN32_FIND_DATA *data)
+{
+	struct dirent *entry;
+	while ((entry = readdir(s->dir)) != NULL) {
+		if (fnmatch(s->pattern, entry->d_name, FNM_CASEFOLD) != 0)
+			continue;
+		char path[8192];
+		struct stat st;
+		snprintf(path, sizeof path, "%s/%s", s->folder, entry->d_name);
+		if (stat(path, &st) != 0)
+			continue;
+		memset(data, 0, sizeof *data);
+		data->dwFileAttributes = S_ISDIR(st.st_mode) ? FILE_ATTRIBUTE_DIRECTORY : FILE_ATTRIBUTE_NORMAL;
+		data->ftCreationTime = ToFileTime(st.st_ctime);
+		data->ftLastAccessTime = ToFileTime(st.st_atime);
+		data->ftLastWriteTime = ToFileTime(st.st_mtime);
+		data->nFileSizeHigh = (uint32_t)((uint64_t)st.st_size >> 32);
+		data->nFileSizeLow = (uint32_t)st.st_size;
+		strncpy(data->cFileName, entry->d_name, MAX_PATH - 1);
+		return 1;
+	}
+	return 0;
+}
+
+int FindFirstFile(const char *fileName, WIN32_FIND_DATA *data)
+{
+	if (fileName == NULL)
+		return -1;
+	Search *s = calloc(1, sizeof *s);
+	strncpy(s->folder, fileName, sizeof s->folder - 1);
+	for (char *c = s->folder; *c; c++)
+		if (*c == '\\')
+			*c = '/';
+	char *slash = strrchr(s->folder, '/');
+	const char *pattern = slash ? slash + 1 : s->folder;
+	strncpy(s->pattern, strcmp(pattern, "*.*") == 0 ? "*" : pattern, MAX_PATH - 1);
+	if (slash == s->folder)
+		s->folder[1] = '\0';
+	else if (slash)
+		*slash = '\0';
+	else
+		strcpy(s->folder, ".");
+	s->dir = opendir(s->folder);
+	if (s->dir == NULL || !Next(s, data)) {
+		if (s->dir)
+			closedir(s->dir);
+		free(s);
+		return -1;
+	}
+	/* Scans may run on several threads: a slot is taken atomically. */
+	for (int h = 0; h < MAX_SEARCHES; h++)
+		if (__sync_bool_compare_and_swap(&searches[h], NULL, s))
+			return h;
+	closedir(s->dir);
+	free(s);
+	return -1;
+}
+
+int FindNextFile(int h, WIN32_FIND_DATA *data)
+{
+	if (h < 0 || h >= MAX_SEARCHES || searches[h] == NULL)
+		return 0;
+	return Next(searches[h], data);
+}
+
+int FindClose(int h)
+{
+	if (h < 0 || h >= MAX_SEARCHES || searches[h] == NULL)
+		return 0;
+	closedir(searches[h]->dir);
+	free(searches[h]);
+	searches[h] = NULL;
+	return 1;
+}
