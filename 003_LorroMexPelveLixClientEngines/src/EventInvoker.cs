@@ -20,7 +20,7 @@ namespace LorroMex.PelveLix.Client.Engines
 		/// </summary>
 		/// <param name="method">The delegate to invoke.</param>
 		/// <param name="args">The arguments to pass.</param>
-		public static void Invoke(Delegate method, object[] args)
+		public static void Invoke(Delegate method, params object[] args)
 		{
 			if(method != null)
 			{

@@ -3,14 +3,17 @@
  * a real folder with a Windows wildcard ("*.*" is everything, letters match in any case), "." and ".."
  * included as on Windows. WIN32_FIND_DATA is laid out as Mono marshals the C# struct with CharSet.Auto:
  * UTF-8 char arrays of MAX_PATH and 14 bytes. Handles are small ints, as the C# declares them.
+ * GetPrivateProfileString and WritePrivateProfileString read and write a real INI file.
  */
 #define _GNU_SOURCE
+#include <ctype.h>
 #include <dirent.h>
 #include <fnmatch.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
+#include <strings.h>
 #include <sys/stat.h>
 
 #define MAX_PATH 260
@@ -117,4 +120,111 @@ int FindClose(int h)
 	free(searches[h]);
 	searches[h] = NULL;
 	return 1;
+}
+
+/* ---- INI files (GetPrivateProfileString, WritePrivateProfileString) ---- */
+
+#define INI_LINE 1024
+
+/* Copies s without surrounding blanks into out (at most n bytes with the terminator). */
+static void trim_copy(const char *s, size_t len, char *out, size_t n)
+{
+	while (len > 0 && isspace((unsigned char)*s)) { s++; len--; }
+	while (len > 0 && isspace((unsigned char)s[len - 1])) len--;
+	if (len >= n) len = n - 1;
+	memcpy(out, s, len);
+	out[len] = '\0';
+}
+
+/* Reads "[name]" into name; returns 1 when the line is a section header. */
+static int ini_section(const char *line, char *name, size_t n)
+{
+	const char *open = strchr(line, '['), *close = open ? strchr(open, ']') : NULL;
+	if (open == NULL || close == NULL)
+		return 0;
+	trim_copy(open + 1, (size_t)(close - open - 1), name, n);
+	return 1;
+}
+
+/* Splits "key=value"; returns 1 when the line holds a key. */
+static int ini_entry(const char *line, char *key, char *value, size_t n)
+{
+	const char *eq = strchr(line, '=');
+	if (eq == NULL)
+		return 0;
+	trim_copy(line, (size_t)(eq - line), key, n);
+	trim_copy(eq + 1, strlen(eq + 1), value, n);
+	return 1;
+}
+
+int GetPrivateProfileString(const char *section, const char *key, const char *def,
+	char *buffer, int size, const char *file)
+{
+	char line[INI_LINE], name[INI_LINE], k[INI_LINE], v[INI_LINE];
+	const char *result = def ? def : "";
+	int in_section = 0;
+	FILE *f = file ? fopen(file, "r") : NULL;
+	if (f != NULL) {
+		while (fgets(line, sizeof line, f) != NULL) {
+			if (ini_section(line, name, sizeof name))
+				in_section = strcasecmp(name, section) == 0;
+			else if (in_section && ini_entry(line, k, v, sizeof k) && strcasecmp(k, key) == 0) {
+				result = v;
+				break;
+			}
+		}
+		fclose(f);
+	}
+	if (buffer == NULL || size <= 0)
+		return 0;
+	snprintf(buffer, (size_t)size, "%s", result);
+	return (int)strlen(buffer);
+}
+
+int WritePrivateProfileString(const char *section, const char *key, const char *value,
+	const char *file)
+{
+	char line[INI_LINE], name[INI_LINE], k[INI_LINE], v[INI_LINE];
+	char *text = NULL;
+	size_t length = 0;
+	int in_section = 0, section_found = 0, written = 0;
+	FILE *out = open_memstream(&text, &length);
+	FILE *f = fopen(file, "r");
+	if (out == NULL)
+		return 0;
+	if (f != NULL) {
+		while (fgets(line, sizeof line, f) != NULL) {
+			if (ini_section(line, name, sizeof name)) {
+				/* Leaving the section without having met the key: add it at its end. */
+				if (in_section && !written && value != NULL) {
+					fprintf(out, "%s=%s\n", key, value);
+					written = 1;
+				}
+				in_section = strcasecmp(name, section) == 0;
+				section_found |= in_section;
+			} else if (in_section && ini_entry(line, k, v, sizeof k) && strcasecmp(k, key) == 0) {
+				if (value != NULL && !written)
+					fprintf(out, "%s=%s\n", key, value);
+				written = 1;
+				continue;
+			}
+			fputs(line, out);
+			if (line[strlen(line) - 1] != '\n')
+				fputc('\n', out);
+		}
+		fclose(f);
+	}
+	if (!written && value != NULL) {
+		if (!section_found)
+			fprintf(out, "[%s]\n", section);
+		fprintf(out, "%s=%s\n", key, value);
+	}
+	fclose(out);
+	f = fopen(file, "w");
+	if (f != NULL) {
+		fwrite(text, 1, length, f);
+		fclose(f);
+	}
+	free(text);
+	return f != NULL;
 }

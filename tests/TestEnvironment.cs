@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace LorroMex.PelveLix.Client.Tests
+{
+    /// <summary>
+    /// A made-up Windows install of the tests' own: the Windows folders that FSHelper reads from the
+    /// environment and HKEY_LOCAL_MACHINE (MONO_REGISTRY_PATH). It is set before the first test of the
+    /// collection touches the registry, and stays for the process. (HKEY_CURRENT_USER follows HOME only
+    /// as it was when the process started, so tests of it run a child process.)
+    /// </summary>
+    public sealed class TestEnvironment
+    {
+        public static readonly string Root = AppFolder.NewScratch();
+        public static readonly string Windows = Path.Combine(Root, "Windows");
+        public static readonly string SystemDirectory = Path.Combine(Windows, "system32");
+        public static readonly string ProgramFiles = Path.Combine(Root, "Program Files");
+        public static readonly string CommonFiles = Path.Combine(ProgramFiles, "Common Files");
+
+        public TestEnvironment()
+        {
+            foreach (string folder in new[] { SystemDirectory, CommonFiles, Path.Combine(Root, "Temp"), Path.Combine(Root, "machine") })
+            {
+                Directory.CreateDirectory(folder);
+            }
+            Environment.SetEnvironmentVariable("windir", Windows);
+            Environment.SetEnvironmentVariable("ProgramFiles", ProgramFiles);
+            Environment.SetEnvironmentVariable("CommonProgramFiles", CommonFiles);
+            Environment.SetEnvironmentVariable("SystemDrive", Root);
+            Environment.SetEnvironmentVariable("TEMP", Path.Combine(Root, "Temp"));
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "machine"));
+        }
+    }
+
+    /// <summary>The tests that use the made-up Windows install run one at a time.</summary>
+    [CollectionDefinition("Environment")]
+    public sealed class EnvironmentCollection : ICollectionFixture<TestEnvironment>
+    {
+    }
+}
