@@ -30,12 +30,12 @@ namespace LorroMex.PelveLix.Client.Tests
             return path;
         }
 
-        /// <summary>Compiles a console program from C# source into the given file.</summary>
-        public static void CompileProgram(string source, string outputPath)
+        /// <summary>Compiles a console program from C# source into the given file, with the given references.</summary>
+        public static void CompileProgram(string source, string outputPath, params string[] references)
         {
             using (CSharpCodeProvider provider = new CSharpCodeProvider())
             {
-                CompilerParameters options = new CompilerParameters { GenerateExecutable = true, OutputAssembly = outputPath };
+                CompilerParameters options = new CompilerParameters(references) { GenerateExecutable = true, OutputAssembly = outputPath };
                 CompilerResults results = provider.CompileAssemblyFromSource(options, source);
                 if (results.Errors.HasErrors)
                 {
