@@ -78,6 +78,14 @@ namespace LorroMex.PelveLix.Client.Common
 			return (IScanEngine) CreateEngine("ScanEngine");
 		}
 
+		/// <summary>
+		/// Creates the clean engine of the Engines assembly.
+		/// </summary>
+		public static ICleanEngine CreateCleanEngine()
+		{
+			return (ICleanEngine) CreateEngine("CleanEngine");
+		}
+
 		public static IDefinitionCollection CreateDefinitionCollection()
 		{
 			return new DefinitionCollection();
