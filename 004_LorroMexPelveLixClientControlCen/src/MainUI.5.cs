@@ -230,13 +230,13 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		#region Fields
 
 		private readonly ViewHistory _views = new ViewHistory();
-		private readonly IScanEngine _scanEngine;
-		private readonly ICleanEngine _cleanEngine;
-		private readonly IServiceAgent _serviceAgent;
+		private IScanEngine _scanEngine;
+		private ICleanEngine _cleanEngine;
+		private IServiceAgent _serviceAgent;
 		/// <summary>
-		/// Every engine whose work Quit and the views cancel.
+		/// The engines created so far, whose work Quit and the views cancel.
 		/// </summary>
-		private readonly IEngine[] _engines;
+		private readonly ArrayList _engines = new ArrayList();
 		/// <summary>
 		/// Set once the application has begun to quit; later close requests ask nothing.
 		/// </summary>
@@ -266,7 +266,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		#region Constructor, Dispose and Main
 
 		/// <summary>
-		/// Builds the window, loads its images and creates the engines with their events joined.
+		/// Builds the window and loads its images.
 		/// </summary>
 		public MainUI()
 		{
@@ -282,29 +282,6 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 			this.imgBannerSetting = resources.GetObject("BannerSetting") as Image;
 			this.imgGreen = resources.GetObject("Green") as Image;
 			this.imgRed = resources.GetObject("Red") as Image;
-
-			_scanEngine = ObjectFactory.CreateScanEngine();
-			_scanEngine.Running += new RunningEventHandler(this.ScanEngineRunning);
-			_scanEngine.ProcessIdentified += new ScanObjectIdentifiedEventHandler(this.ScanEngineProcessIdentified);
-			_scanEngine.RegistryIdentified += new ScanObjectIdentifiedEventHandler(this.ScanEngineRegistryIdentified);
-			_scanEngine.DirectoryIdentified += new ScanObjectIdentifiedEventHandler(this.ScanEngineDirectoryIdentified);
-			_scanEngine.FileIdentified += new ScanObjectIdentifiedEventHandler(this.ScanEngineFileIdentified);
-			_scanEngine.Completed += new CompleteEventHandler(this.ScanEngineCompleted);
-
-			// The clean engine's Running event is joined by StartClean and RestoreQuarantine.
-			_cleanEngine = ObjectFactory.CreateCleanEngine();
-			_cleanEngine.ActionCompleted += new ActionCompleteEventHandler(this.CleanEngineActionCompleted);
-			_cleanEngine.Completed += new CompleteEventHandler(this.CleanEngineCleanCompleted);
-			_cleanEngine.RestoreCompleted += new RestoreCompleteEventHandler(this.CleanEngineRestoreCompleted);
-
-			_serviceAgent = ObjectFactory.CreateServiceAgent();
-			_serviceAgent.CheckUpdateComplete += new CheckUpdateCompleteEventHandler(this.ServiceAgentCheckUpdateComplete);
-			_serviceAgent.DownloadProgress += new DownloadProgressEventHandler(this.ServiceAgentDownloadProgress);
-			_serviceAgent.DownloadComplete += new DownloadCompleteEventHandler(this.ServiceAgentDownloadComplete);
-			_serviceAgent.Updating += new EventHandler(this.ServiceAgentUpdating);
-			_serviceAgent.UpdateComplete += new UpdateCompleteEventHandler(this.ServiceAgentUpdateComplete);
-
-			_engines = new IEngine[] { _scanEngine, _cleanEngine, (IEngine)_serviceAgent };
 
 			// Only a licensed user may change these settings (see SaveSetting).
 			bool isLicensed = this.ServiceAgent.HasValidLicense;
@@ -326,11 +303,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 
 				foreach (IEngine engine in _engines)
 				{
-					IDisposable disposable = engine as IDisposable;
-					if (disposable != null)
-					{
-						disposable.Dispose();
-					}
+					engine.Dispose();
 				}
 			}
 
@@ -364,19 +337,67 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 
 		#region Engines
 
+		/// <summary>
+		/// The scan engine, created on first use with its events joined.
+		/// </summary>
 		private IScanEngine ScanEngine
 		{
-			get { return _scanEngine; }
+			get
+			{
+				if (_scanEngine == null)
+				{
+					_scanEngine = ObjectFactory.CreateScanEngine();
+					_scanEngine.Running += new RunningEventHandler(this.ScanEngineRunning);
+					_scanEngine.ProcessIdentified += new ScanObjectIdentifiedEventHandler(this.ScanEngineProcessIdentified);
+					_scanEngine.RegistryIdentified += new ScanObjectIdentifiedEventHandler(this.ScanEngineRegistryIdentified);
+					_scanEngine.DirectoryIdentified += new ScanObjectIdentifiedEventHandler(this.ScanEngineDirectoryIdentified);
+					_scanEngine.FileIdentified += new ScanObjectIdentifiedEventHandler(this.ScanEngineFileIdentified);
+					_scanEngine.Completed += new CompleteEventHandler(this.ScanEngineCompleted);
+					_engines.Add(_scanEngine);
+				}
+				return _scanEngine;
+			}
 		}
 
+		/// <summary>
+		/// The clean engine, created on first use with its events joined; its Running event is
+		/// joined by StartClean and RestoreQuarantine.
+		/// </summary>
 		private ICleanEngine CleanEngine
 		{
-			get { return _cleanEngine; }
+			get
+			{
+				if (_cleanEngine == null)
+				{
+					_cleanEngine = ObjectFactory.CreateCleanEngine();
+					_cleanEngine.ActionCompleted += new ActionCompleteEventHandler(this.CleanEngineActionCompleted);
+					_cleanEngine.CleanCompleted += new CompleteEventHandler(this.CleanEngineCleanCompleted);
+					_cleanEngine.RestoreCompleted += new RestoreCompleteEventHandler(this.CleanEngineRestoreCompleted);
+					_engines.Add(_cleanEngine);
+				}
+				return _cleanEngine;
+			}
 		}
 
+		/// <summary>
+		/// The service agent, created on first use with its events joined.
+		/// </summary>
 		private IServiceAgent ServiceAgent
 		{
-			get { return _serviceAgent; }
+			get
+			{
+				if (_serviceAgent == null)
+				{
+					_serviceAgent = ObjectFactory.CreateServiceAgent();
+					_serviceAgent.CheckUpdateComplete += new CheckUpdateCompleteEventHandler(this.ServiceAgentCheckUpdateComplete);
+					_serviceAgent.DownloadProgress += new DownloadProgressEventHandler(this.ServiceAgentDownloadProgress);
+					_serviceAgent.DownloadComplete += new DownloadCompleteEventHandler(this.ServiceAgentDownloadComplete);
+					_serviceAgent.Updating += new EventHandler(this.ServiceAgentUpdating);
+					_serviceAgent.UpdateComplete += new UpdateCompleteEventHandler(this.ServiceAgentUpdateComplete);
+					_engines.Add(_serviceAgent);
+				}
+				return _serviceAgent;
+			}
 		}
 
 		/// <summary>
@@ -547,6 +568,63 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 			this.UpdateToolbarState();
 			this.imgTitle.Image = this.imgBannerScan;
 			this.HideAllPanelExceptThis(this.pnlScanMethod);
+		}
+
+		/// <summary>
+		/// Starts the chosen scan and shows its progress; ScanEngineCompleted shows the result.
+		/// </summary>
+		private void StartScan()
+		{
+			try
+			{
+				this.Cursor = Cursors.WaitCursor;
+				this.lblScanningText.Text = "Please wait...";
+				this.lblScanningObject.Text = "Initializing";
+				this.lblScanningProcessCount.Text = this.lblScanningRegistryCount.Text = this.lblScanningDirectoryCount.Text = this.lblScanningFileCount.Text = "0";
+				this.cmdScanningPauseResume.Text = "Pa&use";
+				this.CancelButton = this.cmdScanningCancel;
+				this.HideAllPanelExceptThis(this.pnlScanning);
+
+				this.ScanEngine.Start(this.optScanMethodFull.Checked ? ScanType.Full : ScanType.Smart);
+			}
+			catch (Exception ex)
+			{
+				DebugLogger.WriteException(ex);
+			}
+			finally
+			{
+				this.Cursor = Cursors.Default;
+			}
+		}
+
+		/// <summary>
+		/// Pauses a running scan or resumes a paused one, with its animation.
+		/// </summary>
+		private void PauseOrResumeScan()
+		{
+			if (this.ScanEngine.State == EngineState.Running)
+			{
+				this.ScanEngine.Pause();
+				this.aniScanning.Pause();
+				this.cmdScanningPauseResume.Text = "Res&ume";
+			}
+			else if (this.ScanEngine.State == EngineState.Paused)
+			{
+				this.ScanEngine.Resume();
+				this.aniScanning.Resume();
+				this.cmdScanningPauseResume.Text = "Pa&use";
+			}
+		}
+
+		/// <summary>
+		/// Cancels the scan, once the user agrees, and goes back to the scan method view.
+		/// </summary>
+		private void CancelScan()
+		{
+			if (this.EnsureNoActivity())
+			{
+				this.ShowScanMethod(false);
+			}
 		}
 
 		/// <summary>
