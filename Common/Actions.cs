@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using Microsoft.Win32;
 
@@ -26,6 +27,16 @@ namespace LorroMex.PelveLix.Client.Common
 		public void Add(T item)
 		{
 			_items.Add(item);
+		}
+
+		public IEnumerator<T> GetEnumerator()
+		{
+			return _items.GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return _items.GetEnumerator();
 		}
 
 		/// <summary>Gets the list itself, for the collections that sort or clear it.</summary>

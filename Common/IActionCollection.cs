@@ -1,9 +1,12 @@
+using System.Collections.Generic;
+
 namespace LorroMex.PelveLix.Client.Common
 {
 	/// <summary>
-	/// A list of items read by index, as the action collections are.
+	/// A list of items read by index, as the action collections are, or in a foreach, as the
+	/// Control Center reads the updatable items.
 	/// </summary>
-	public interface IItemCollection<T>
+	public interface IItemCollection<T> : IEnumerable<T>
 	{
 		/// <summary>Gets the number of items.</summary>
 		int Count { get; }
