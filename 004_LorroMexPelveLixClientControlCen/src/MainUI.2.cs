@@ -521,16 +521,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private void FormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			bool quitable = this.ShouldQuit();
-			// A cancelled close keeps the form open; otherwise the whole application exits, not
-			// only this form.
+			// A cancelled close keeps the form open; otherwise this main form closes, which ends
+			// the application.
 			e.Cancel = !quitable;
-
-			// Application.Exit raises Closing again; the flag lets that second pass only close.
-			if (!e.Cancel && !_hasShutDownStarted)
-			{
-				_hasShutDownStarted = true;
-				Application.Exit();
-			}
 		}
 
 		/// <summary>
