@@ -6,9 +6,8 @@ namespace LorroMex.PelveLix.Client.Tests
 {
     /// <summary>
     /// A made-up Windows install of the tests' own: the Windows folders that FSHelper reads from the
-    /// environment and HKEY_LOCAL_MACHINE (MONO_REGISTRY_PATH). It is set before the first test of the
-    /// collection touches the registry, and stays for the process. (HKEY_CURRENT_USER follows HOME only
-    /// as it was when the process started, so tests of it run a child process.)
+    /// environment. The registry of the tests' own comes from test.runsettings (HOME, MONO_REGISTRY_PATH),
+    /// since Mono fixes HKEY_CURRENT_USER when the process starts.
     /// </summary>
     public sealed class TestEnvironment
     {
@@ -20,7 +19,7 @@ namespace LorroMex.PelveLix.Client.Tests
 
         public TestEnvironment()
         {
-            foreach (string folder in new[] { SystemDirectory, CommonFiles, Path.Combine(Root, "Temp"), Path.Combine(Root, "machine") })
+            foreach (string folder in new[] { SystemDirectory, CommonFiles, Path.Combine(Root, "Temp") })
             {
                 Directory.CreateDirectory(folder);
             }
@@ -29,7 +28,6 @@ namespace LorroMex.PelveLix.Client.Tests
             Environment.SetEnvironmentVariable("CommonProgramFiles", CommonFiles);
             Environment.SetEnvironmentVariable("SystemDrive", Root);
             Environment.SetEnvironmentVariable("TEMP", Path.Combine(Root, "Temp"));
-            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(Root, "machine"));
         }
     }
 
