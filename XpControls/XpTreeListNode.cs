@@ -9,7 +9,6 @@ namespace LorroMex.PelveLix.Client.XpControls
 	/// A node of an XpTreeListView: a row (its Text, SubItems for the other columns, ImageIndex,
 	/// Tag, Selected) with child Nodes, shown while every node above it is expanded.
 	/// </summary>
-	[Serializable]
 	public class XpTreeListNode : ListViewItem
 	{
 		private XpTreeListNodeCollection _nodes;
