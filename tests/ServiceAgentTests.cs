@@ -1,0 +1,179 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
+using System.Threading;
+using ICSharpCode.SharpZipLib.Zip;
+using LorroMex.PelveLix.Client.Common;
+using LorroMex.PelveLix.Client.Engines;
+using Xunit;
+
+namespace LorroMex.PelveLix.Client.Tests
+{
+    /// <summary>Online update and activation through the service agent, against the product service stand-in.</summary>
+    [Collection("Environment")]
+    public class ServiceAgentTests
+    {
+        private const string Engines = "LorroMex.PelveLix.Client.Engines.dll";
+        private readonly string _packages = AppFolder.NewScratch();
+        private readonly string _newFolder = Path.Combine(AppSetting.Instance.TempPath, "LorroMex.PelveLix.Client.Engines.new");
+        private readonly IServiceAgent _agent = ObjectFactory.CreateServiceAgent();
+
+        public ServiceAgentTests()
+        {
+            if (Directory.Exists(_newFolder))
+            {
+                Directory.Delete(_newFolder, true);
+            }
+            WritePackage(Engines + "_1.0.0.1.zip", "new engines");
+            WritePackage("LorroMex.PelveLix.Client.Common.dll_1.0.0.0.zip", "same version");
+        }
+
+        private void WritePackage(string name, string content)
+        {
+            using (ZipOutputStream zip = new ZipOutputStream(File.Create(Path.Combine(_packages, name))))
+            {
+                byte[] data = Encoding.UTF8.GetBytes(content);
+                zip.PutNextEntry(new ZipEntry(Engines));
+                zip.Write(data, 0, data.Length);
+            }
+        }
+
+        /// <summary>Points the settings at a free loopback port and, when asked, starts the stand-in there.</summary>
+        private Process StartService(bool start)
+        {
+            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            int port = ((IPEndPoint) probe.LocalEndpoint).Port;
+            probe.Stop();
+            string xml = "<root><engineSetting><service url=\"http://127.0.0.1:" + port + "/services/ProductService.asmx\"/></engineSetting></root>";
+            File.WriteAllBytes(AppSetting.ConfigPath, Crypto.EncryptByte(Encoding.UTF8.GetBytes(xml)));
+            typeof(Setting).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            if (!start)
+            {
+                return null;
+            }
+
+            string exe = Path.Combine(AppFolder.Bin, "..", "stubs", "ProductService", "bin", "ProductService.exe");
+            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + _packages + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true };
+            Process service = Process.Start(info);
+            ManualResetEvent listening = new ManualResetEvent(false);
+            service.OutputDataReceived += (s, e) => listening.Set();
+            service.BeginOutputReadLine();
+            Assert.True(listening.WaitOne(30000), "the product service stand-in did not start");
+            return service;
+        }
+
+        private static void Stop(Process service)
+        {
+            service.Kill();
+            service.WaitForExit();
+            service.Dispose();
+        }
+
+        private CheckUpdateCompleteEventArgs Check()
+        {
+            CheckUpdateCompleteEventArgs result = null;
+            _agent.CheckUpdateComplete += (s, e) => result = e;
+            _agent.CheckUpdates();
+            Assert.True(AppFolder.WaitFor(() => result != null, 30000), "no CheckUpdateComplete");
+            return result;
+        }
+
+        [Fact]
+        public void CheckListsTheNewerComponentsAndDownloadUnpacksThemIntoTemp()
+        {
+            Process service = StartService(true);
+            try
+            {
+                CheckUpdateCompleteEventArgs check = Check();
+                Assert.False(check.IsError, check.Message);
+                Assert.Equal(1, check.UpdatableComponents.Count);
+                IUpdatableItem item = check.UpdatableComponents[0];
+                Assert.Equal(Engines, item.File);
+                Assert.Equal(new Version(1, 0, 0, 1), item.Version);
+
+                UpdateCompleteEventArgs update = null;
+                _agent.UpdateComplete += (s, e) => update = e;
+                _agent.Download(check.UpdatableComponents);
+                Assert.True(AppFolder.WaitFor(() => update != null, 30000), "no UpdateComplete");
+                Assert.True(update.IsSuccessful);
+                Assert.Equal("new engines", File.ReadAllText(Path.Combine(_newFolder, Engines + ".new")));
+            }
+            finally
+            {
+                Stop(service);
+            }
+        }
+
+        [Fact]
+        public void PackageWithWrongHashIsDownloadedOnceMoreThenTheUpdateFails()
+        {
+            Process service = StartService(true);
+            try
+            {
+                CheckUpdateCompleteEventArgs check = Check();
+                WritePackage(Engines + "_1.0.0.1.zip", "changed since the check");
+                int downloads = 0, completions = 0;
+                bool successful = true;
+                _agent.DownloadComplete += (s, e) => downloads++;
+                _agent.UpdateComplete += (s, e) => { completions++; successful = e.IsSuccessful; };
+
+                _agent.Download(check.UpdatableComponents);
+
+                Assert.True(AppFolder.WaitFor(() => completions > 0, 30000), "no UpdateComplete");
+                Thread.Sleep(500);
+                Assert.Equal(2, downloads);
+                Assert.Equal(1, completions);
+                Assert.False(successful);
+                Assert.False(Directory.Exists(_newFolder));
+            }
+            finally
+            {
+                Stop(service);
+            }
+        }
+
+        [Fact]
+        public void CheckWithTheServiceStoppedReportsTheConnectionError()
+        {
+            StartService(false);
+
+            CheckUpdateCompleteEventArgs check = Check();
+
+            Assert.True(check.IsError);
+            Assert.StartsWith("Internet connection not found.", check.Message);
+        }
+
+        [Fact]
+        public void ActivationIsRefusedWithTheServicesMessageAndTheTrialGoesOn()
+        {
+            File.Delete(Path.Combine(AppSetting.ApplicationPath, "license.bin"));
+            Guid key = Guid.NewGuid();
+            AppSetting.Instance.UnlockKey = key;
+            Process service = StartService(true);
+            try
+            {
+                ActivationCompleteEventArgs result = null;
+                _agent.ActivationComplete += (s, e) => result = e;
+
+                _agent.Activate();
+
+                Assert.True(AppFolder.WaitFor(() => result != null, 30000), "no ActivationComplete");
+                Assert.True(result.IsError);
+                Assert.Equal("The activation key " + key + " was not found.", result.Message);
+                Assert.True(result.CanChangeKey);
+                Assert.Null(_agent.License);
+                Assert.Equal(key, AppSetting.Instance.UnlockKey);
+            }
+            finally
+            {
+                AppSetting.Instance.UnlockKey = Guid.Empty;
+                Stop(service);
+            }
+        }
+    }
+}
