@@ -17,29 +17,37 @@ namespace LorroMex.PelveLix.Client.Tests
     [Collection("Environment")]
     public class ServiceAgentTests
     {
-        private const string Engines = "LorroMex.PelveLix.Client.Engines.dll";
+        private const string Engines = "LorroMex.PelveLix.Client.Engines", Common = "LorroMex.PelveLix.Client.Common";
         private readonly string _packages = AppFolder.NewScratch();
-        private readonly string _newFolder = Path.Combine(AppSetting.Instance.TempPath, "LorroMex.PelveLix.Client.Engines.new");
         private readonly IServiceAgent _agent = ObjectFactory.CreateServiceAgent();
 
         public ServiceAgentTests()
         {
-            if (Directory.Exists(_newFolder))
+            foreach (string folder in Directory.GetDirectories(AppSetting.Instance.TempPath))
             {
-                Directory.Delete(_newFolder, true);
+                Directory.Delete(folder, true);
             }
-            WritePackage(Engines + "_1.0.0.1.zip", "new engines");
-            WritePackage("LorroMex.PelveLix.Client.Common.dll_1.0.0.0.zip", "same version");
+            WritePackage(Engines, "1.0.0.1", "new engines");
+            WritePackage(Common, "1.0.0.1", "new common");
+            WritePackage("XpControls", "1.0.0.0", "same version");
         }
 
-        private void WritePackage(string name, string content)
+        /// <summary>Writes the update package of an assembly, holding the assembly's new file.</summary>
+        private void WritePackage(string assembly, string version, string content)
         {
-            using (ZipOutputStream zip = new ZipOutputStream(File.Create(Path.Combine(_packages, name))))
+            using (ZipOutputStream zip = new ZipOutputStream(File.Create(Path.Combine(_packages, assembly + ".dll_" + version + ".zip"))))
             {
                 byte[] data = Encoding.UTF8.GetBytes(content);
-                zip.PutNextEntry(new ZipEntry(Engines));
+                zip.PutNextEntry(new ZipEntry(assembly + ".dll"));
                 zip.Write(data, 0, data.Length);
             }
+        }
+
+        /// <summary>Reads a file unpacked for AppStarter, or null when there is none.</summary>
+        private static string Unpacked(string assembly)
+        {
+            string file = Path.Combine(AppSetting.Instance.TempPath, assembly + ".new", assembly + ".dll.new");
+            return File.Exists(file) ? File.ReadAllText(file) : null;
         }
 
         /// <summary>Points the settings at a free loopback port and, when asked, starts the stand-in there.</summary>
@@ -91,17 +99,20 @@ namespace LorroMex.PelveLix.Client.Tests
             {
                 CheckUpdateCompleteEventArgs check = Check();
                 Assert.False(check.IsError, check.Message);
-                Assert.Equal(1, check.UpdatableComponents.Count);
-                IUpdatableItem item = check.UpdatableComponents[0];
-                Assert.Equal(Engines, item.File);
-                Assert.Equal(new Version(1, 0, 0, 1), item.Version);
+                Assert.Equal(2, check.UpdatableComponents.Count);
+                for (int index = 0; index < 2; index++)
+                {
+                    Assert.Contains(check.UpdatableComponents[index].File, new[] { Engines + ".dll", Common + ".dll" });
+                    Assert.Equal(new Version(1, 0, 0, 1), check.UpdatableComponents[index].Version);
+                }
 
                 UpdateCompleteEventArgs update = null;
                 _agent.UpdateComplete += (s, e) => update = e;
                 _agent.Download(check.UpdatableComponents);
                 Assert.True(AppFolder.WaitFor(() => update != null, 30000), "no UpdateComplete");
                 Assert.True(update.IsSuccessful);
-                Assert.Equal("new engines", File.ReadAllText(Path.Combine(_newFolder, Engines + ".new")));
+                Assert.Equal("new engines", Unpacked(Engines));
+                Assert.Equal("new common", Unpacked(Common));
             }
             finally
             {
@@ -116,7 +127,7 @@ namespace LorroMex.PelveLix.Client.Tests
             try
             {
                 CheckUpdateCompleteEventArgs check = Check();
-                WritePackage(Engines + "_1.0.0.1.zip", "changed since the check");
+                WritePackage(Engines, "1.0.0.1", "changed since the check");
                 int downloads = 0, completions = 0;
                 bool successful = true;
                 _agent.DownloadComplete += (s, e) => downloads++;
@@ -126,10 +137,11 @@ namespace LorroMex.PelveLix.Client.Tests
 
                 Assert.True(AppFolder.WaitFor(() => completions > 0, 30000), "no UpdateComplete");
                 Thread.Sleep(500);
-                Assert.Equal(2, downloads);
+                Assert.Equal(3, downloads);
                 Assert.Equal(1, completions);
                 Assert.False(successful);
-                Assert.False(Directory.Exists(_newFolder));
+                Assert.Null(Unpacked(Engines));
+                Assert.Equal("new common", Unpacked(Common));
             }
             finally
             {

@@ -857,6 +857,7 @@ namespace LorroMex.PelveLix.Client.Engines
             this._state = EngineState.Completed;
 
             this._currentFile = null;
+            this._isRetry = false;
 
             if ( this._downloadStore != null )
             {
@@ -997,6 +998,10 @@ namespace LorroMex.PelveLix.Client.Engines
 
                 this.CompleteActivation( licInfo );
             }
+            catch ( SoapException ex )
+            {
+                this.CompleteActivation( ex );
+            }
             catch ( WebException ex )
             {
                 DebugLogger.WriteException( ex );
@@ -1129,29 +1134,7 @@ namespace LorroMex.PelveLix.Client.Engines
                 }
                 catch ( SoapException ex )
                 {
-                    DebugLogger.WriteException( ex );
-
-                    if ( ex.Code == SoapException.ServerFaultCode )
-                    {
-                        this.OnActivationComplete( UNKNOWN_ERROR_ACTIVATION_MSG, true, false );
-                    }
-                    else
-                    {
-                        ErrorCodes code = GetSoapExceptionCode( ex );
-                        bool canChangeKey = false;
-                        switch ( code )
-                        {
-                            case ErrorCodes.errorActivationKeyNotFound:
-                            case ErrorCodes.errorSystemInfoDoesNotMatch:
-                            case ErrorCodes.errorLicenseExpired:
-                                {
-                                    canChangeKey = true;
-                                    break;
-                                }
-                        }
-
-                        this.OnActivationComplete( ServiceAgent.GetSoapExceptionMessage( ex ), true, canChangeKey );
-                    }
+                    this.CompleteActivation( ex );
                 }
                 catch ( WebException ex )
                 {
@@ -1214,6 +1197,37 @@ namespace LorroMex.PelveLix.Client.Engines
             AppSetting.Instance.UnlockKey = Guid.Empty;
 
             this.OnActivationComplete( String.Empty, false, false );
+        }
+
+        /// <summary>
+        /// Completes the activation that the validation server refused or failed with a SOAP fault.
+        /// </summary>
+        /// <param name="ex">The SOAP fault, whose detail holds the error code and message.</param>
+        private void CompleteActivation( SoapException ex )
+        {
+            DebugLogger.WriteException( ex );
+
+            if ( ex.Code == SoapException.ServerFaultCode )
+            {
+                this.OnActivationComplete( UNKNOWN_ERROR_ACTIVATION_MSG, true, false );
+            }
+            else
+            {
+                ErrorCodes code = GetSoapExceptionCode( ex );
+                bool canChangeKey = false;
+                switch ( code )
+                {
+                    case ErrorCodes.errorActivationKeyNotFound:
+                    case ErrorCodes.errorSystemInfoDoesNotMatch:
+                    case ErrorCodes.errorLicenseExpired:
+                        {
+                            canChangeKey = true;
+                            break;
+                        }
+                }
+
+                this.OnActivationComplete( ServiceAgent.GetSoapExceptionMessage( ex ), true, canChangeKey );
+            }
         }
 
         private void InsecureReconcileLicense( string activationKey )
@@ -1938,10 +1952,12 @@ namespace LorroMex.PelveLix.Client.Engines
 
             ServiceAgent.DeleteDownloadedFiles( files );
 
-            if ( retry.Count > 0 )
+            if ( retry.Count > 0 && hasError == false && this._isRetry == false )
             {
+                this._isRetry = true;
                 this._updates = retry;
                 this.StartDownload();
+                return;
             }
 
             lock ( typeof( ServiceAgent ) )
@@ -1949,7 +1965,7 @@ namespace LorroMex.PelveLix.Client.Engines
                 ServiceAgent._updatableComponents = null;
             }
 
-            this.OnUpdateComplete( !hasError );
+            this.OnUpdateComplete( !hasError && retry.Count == 0 );
         }
         #endregion Helper Methods 
 
@@ -3423,6 +3439,7 @@ namespace LorroMex.PelveLix.Client.Engines
         private string _currentFile;
         private HttpDownloader _downloader;
         private IDictionary _downloadStore;
+        private bool _isRetry;
         #endregion Instance Fields 
 
         #region Instance constants (12) 
