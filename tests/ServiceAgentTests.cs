@@ -71,10 +71,15 @@ namespace LorroMex.PelveLix.Client.Tests
             ManualResetEvent listening = new ManualResetEvent(false);
             service.OutputDataReceived += (s, e) => listening.Set();
             service.BeginOutputReadLine();
-            Assert.True(listening.WaitOne(30000), "the product service stand-in did not start");
+            if (!listening.WaitOne(30000))
+            {
+                Stop(service);
+                throw new TimeoutException("the product service stand-in did not start");
+            }
             return service;
         }
 
+        /// <summary>Stops the stand-in.</summary>
         private static void Stop(Process service)
         {
             service.Kill();
@@ -82,6 +87,7 @@ namespace LorroMex.PelveLix.Client.Tests
             service.Dispose();
         }
 
+        /// <summary>Checks for updates and waits for the answer.</summary>
         private CheckUpdateCompleteEventArgs Check()
         {
             CheckUpdateCompleteEventArgs result = null;
@@ -161,7 +167,7 @@ namespace LorroMex.PelveLix.Client.Tests
         }
 
         [Fact]
-        public void ActivationIsRefusedWithTheServicesMessageAndTheTrialGoesOn()
+        public void ActivationIsRefusedWithTheServicesMessageAndNoLicence()
         {
             File.Delete(Path.Combine(AppSetting.ApplicationPath, "license.bin"));
             Guid key = Guid.NewGuid();
