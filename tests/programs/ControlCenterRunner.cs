@@ -1,0 +1,188 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using System.Windows.Forms;
+using LorroMex.PelveLix.Client.Common;
+
+/// <summary>
+/// Starts the Control Center (SWKCC.exe beside this program) through its own Main and works it as a user would, one
+/// step per timer tick; each step and each dialog prints a line. Steps before "start" run first:
+/// "pref:Name=value" (a UserPreference), "ignore:id=name". After it: "click:field" (a control, toolbar button or menu
+/// item of the front form; a disabled one prints so), "type:field=text", "check:field=item" (a checked list's item), "print:field" ("print:Text" for the
+/// form's title), "answer:Yes"
+/// (for the next message box; OK, else No, otherwise). Other windows are printed and closed.
+/// </summary>
+public static class ControlCenterRunner
+{
+	private static readonly Queue Answers = new Queue();
+	private static string[] _steps;
+	private static int _next;
+
+	[STAThread]
+	public static void Main(string[] args)
+	{
+		_steps = args;
+		for (; _next < args.Length && args[_next] != "start"; _next++)
+		{
+			string[] pair = args[_next].Substring(args[_next].IndexOf(':') + 1).Split('=');
+			UserPreference preference = AppSetting.Instance.UserPreference;
+			if (args[_next].StartsWith("pref:"))
+			{
+				PropertyInfo property = typeof(UserPreference).GetProperty(pair[0]);
+				property.SetValue(preference, Convert.ChangeType(pair[1], property.PropertyType), null);
+			}
+			else
+			{
+				preference.AddToIgnoreList(int.Parse(pair[0]), pair[1]);
+			}
+		}
+		if (_next++ == args.Length)
+		{
+			return;
+		}
+
+		Timer timer = new Timer();
+		timer.Interval = 400;
+		timer.Tick += new EventHandler(Tick);
+		timer.Start();
+		Timer dialogs = new Timer();
+		dialogs.Interval = 200;
+		dialogs.Tick += new EventHandler(AnswerDialogs);
+		dialogs.Start();
+		Type main = Assembly.LoadFrom(AppDomain.CurrentDomain.BaseDirectory + "SWKCC.exe").GetType("LorroMex.PelveLix.Client.ControlCenter.MainUI");
+		main.GetMethod("Main", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { new string[0] });
+		Console.WriteLine("ended");
+		Environment.Exit(0);
+	}
+
+	private static void AnswerDialogs(object sender, EventArgs e)
+	{
+		foreach (Form form in Application.OpenForms)
+		{
+			string type = form.GetType().Name;
+			if (!form.Visible || type == "MainUI" || type == "LicenseBox")
+			{
+				continue;
+			}
+			string answer = Answers.Count > 0 ? (string)Answers.Dequeue() : null;
+			Control button = Find(form, answer) ?? Find(form, "OK") ?? Find(form, "No");
+			Console.WriteLine("dialog " + type + " [" + form.Text + "]" + (button == null || type != "MessageBoxForm" ? "" : " " + button.Text.Replace("&", "")));
+			if (button != null && type == "MessageBoxForm")
+			{
+				((Button)button).PerformClick();
+			}
+			else
+			{
+				form.Close();
+			}
+			return;
+		}
+	}
+
+	private static Control Find(Control parent, string text)
+	{
+		foreach (Control control in parent.Controls)
+		{
+			if (control is Button && control.Text.Replace("&", "") == text)
+			{
+				return control;
+			}
+		}
+		return null;
+	}
+
+	private static void Tick(object sender, EventArgs e)
+	{
+		if (_next >= _steps.Length)
+		{
+			if (_next++ > _steps.Length + 50)
+			{
+				Console.WriteLine("timeout");
+				Environment.Exit(2);
+			}
+			return;
+		}
+		string step = _steps[_next++];
+		string[] pair = step.Substring(step.IndexOf(':') + 1).Split(new char[] { '=' }, 2);
+		if (step.StartsWith("answer:"))
+		{
+			Answers.Enqueue(pair[0]);
+			return;
+		}
+		Form front = null;
+		foreach (Form form in Application.OpenForms)
+		{
+			if (form.Visible && form.GetType().Name != "MessageBoxForm")
+			{
+				front = form;
+			}
+		}
+		object target = pair[0] == "Text" ? front : front.GetType().GetField(pair[0], BindingFlags.NonPublic | BindingFlags.Instance).GetValue(front);
+		if (step.StartsWith("click:"))
+		{
+			Click(target);
+		}
+		else if (step.StartsWith("type:"))
+		{
+			((Control)target).Text = pair[1];
+		}
+		else if (step.StartsWith("check:"))
+		{
+			CheckedListBox list = (CheckedListBox)target;
+			for (int i = 0; i < list.Items.Count; i++)
+			{
+				list.SetItemChecked(i, list.Items[i].ToString() == pair[1]);
+			}
+		}
+		else
+		{
+			Console.WriteLine(pair[0] + "=" + Describe(front, target));
+		}
+	}
+
+	private static void Click(object target)
+	{
+		if (target is ToolBarButton)
+		{
+			ToolBar bar = ((ToolBarButton)target).Parent;
+			typeof(ToolBar).GetMethod("OnButtonClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(bar, new object[] { new ToolBarButtonClickEventArgs((ToolBarButton)target) });
+		}
+		else if (target is MenuItem)
+		{
+			((MenuItem)target).PerformClick();
+		}
+		else if (!((Control)target).Enabled)
+		{
+			Console.WriteLine("disabled");
+		}
+		else
+		{
+			typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(target, new object[] { EventArgs.Empty });
+		}
+	}
+
+	private static string Describe(Form front, object target)
+	{
+		if (target is CheckedListBox)
+		{
+			ArrayList items = new ArrayList();
+			foreach (object item in ((CheckedListBox)target).Items)
+			{
+				items.Add(item.ToString());
+			}
+			return string.Join("|", (string[])items.ToArray(typeof(string)));
+		}
+		if (target is Form)
+		{
+			return ((Form)target).Text;
+		}
+		Control control = (Control)target;
+		string text = control.Text;
+		if (control is CheckBox)
+		{
+			text += " " + ((CheckBox)control).Checked;
+		}
+		text = control.Enabled ? text : "(disabled) " + text;
+		return control.Visible ? text : "(hidden) " + text;
+	}
+}
