@@ -515,8 +515,8 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 				}
 				this.lblHomeRunLicense.Visible = !isLicensed;
 
-				// The definition row reads the version last, so a missing definition file leaves
-				// the rows above filled in.
+				// The definition row comes last and says the file cannot be read until its version
+				// has been read; a failed read is logged below and leaves the rows above filled in.
 				this.imgHomeDefinition.Image = this.imgRed;
 				this.lblHomeDefinition.Text = "Definition file cannot be read.";
 				this.lblHomeDefinitionInfo.Text = "Version " + this.ScanEngine.DefinitionVersion + ", released on " + this.ScanEngine.DefinitionReleaseDate.ToShortDateString() + ".";
