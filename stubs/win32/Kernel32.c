@@ -4,17 +4,22 @@
  * included as on Windows. WIN32_FIND_DATA is laid out as Mono marshals the C# struct with CharSet.Auto:
  * UTF-8 char arrays of MAX_PATH and 14 bytes. Handles are small ints, as the C# declares them.
  * GetPrivateProfileString and WritePrivateProfileString read and write a real INI file.
+ * GetCurrentProcessId, OpenProcess (the handle is the process id), CloseHandle and FormatMessage serve
+ * ShutDownHelper; LoadLibrary of a Windows DLL fails here (0), so GetProcAddress and FreeLibrary have nothing to do.
  */
 #define _GNU_SOURCE
 #include <ctype.h>
 #include <dirent.h>
+#include <errno.h>
 #include <fnmatch.h>
+#include <signal.h>
 #include <stdint.h>
 #include <stdio.h>
 #include <stdlib.h>
 #include <string.h>
 #include <strings.h>
 #include <sys/stat.h>
+#include <unistd.h>
 
 #define MAX_PATH 260
 #define MAX_SEARCHES 256
@@ -227,4 +232,61 @@ int WritePrivateProfileString(const char *section, const char *key, const char *
 	}
 	free(text);
 	return f != NULL;
+}
+
+/* ---- Processes, handles and messages (ShutDownHelper), libraries (COMHelper) ---- */
+
+int GetCurrentProcessId(void)
+{
+	return (int)getpid();
+}
+
+/* The handle of a process is its id; 0 when no such process exists. */
+int OpenProcess(int access, int inherit, int pid)
+{
+	(void)access; (void)inherit;
+	return pid > 0 && (kill(pid, 0) == 0 || errno == EPERM) ? pid : 0;
+}
+
+int CloseHandle(int handle)
+{
+	return handle != 0;
+}
+
+/* Linux has no Win32 message table: the message names the error's number. */
+int FormatMessage(int flags, void *source, int messageId, int languageId, char *buffer, int size, void *arguments)
+{
+	(void)flags; (void)source; (void)languageId; (void)arguments;
+	if (buffer == NULL || size <= 0)
+		return 0;
+	snprintf(buffer, (size_t)size, "Win32 error %d", messageId);
+	return (int)strlen(buffer);
+}
+
+static int error_mode;
+
+int SetErrorMode(int mode)
+{
+	int previous = error_mode;
+	error_mode = mode;
+	return previous;
+}
+
+/* A Windows DLL cannot be loaded here: LoadLibrary fails, so there is nothing to look up or free. */
+int LoadLibrary(const char *fileName)
+{
+	(void)fileName;
+	return 0;
+}
+
+int GetProcAddress(int module, const char *procName)
+{
+	(void)module; (void)procName;
+	return 0;
+}
+
+int FreeLibrary(int module)
+{
+	(void)module;
+	return 0;
 }
