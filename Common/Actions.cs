@@ -37,6 +37,10 @@ namespace LorroMex.PelveLix.Client.Common
 
 	internal sealed class ActionCollection : ItemCollection<IAction>, IActionCollection
 	{
+		public void Remove(IAction action)
+		{
+			Items.Remove(action);
+		}
 	}
 
 	internal sealed class FileEntryCollection : ItemCollection<IFileEntry>, IFileEntryCollection

@@ -21,6 +21,8 @@ namespace LorroMex.PelveLix.Client.Common
 	/// <summary>The actions of a definition or of a custom action's scan.</summary>
 	public interface IActionCollection : IItemCollection<IAction>
 	{
+		/// <summary>Removes the action, as the clean engine does with the actions it has carried out.</summary>
+		void Remove(IAction action);
 	}
 
 	/// <summary>The files of a file system action.</summary>

@@ -86,6 +86,12 @@ namespace LorroMex.PelveLix.Client.Common
 			return (ICleanEngine) CreateEngine("CleanEngine");
 		}
 
+		/// <summary>Creates a definition without actions.</summary>
+		public static IDefinition CreateDefinition()
+		{
+			return new Definition();
+		}
+
 		public static IDefinitionCollection CreateDefinitionCollection()
 		{
 			return new DefinitionCollection();

@@ -6,7 +6,7 @@ using System.IO;
 namespace LorroMex.PelveLix.Client.Common
 {
 	/// <summary>
-	/// Tells whether a file is running, from a snapshot of the running processes.
+	/// Tells whether a file is running, from a snapshot of the running processes, and ends the processes of a file.
 	/// </summary>
 	public sealed class ProcessHelper
 	{
@@ -27,18 +27,7 @@ namespace LorroMex.PelveLix.Client.Common
 			{
 				try
 				{
-					files.Add(process.MainModule.FileName);
-					string cmdline = "/proc/" + process.Id + "/cmdline";
-					if (File.Exists(cmdline))
-					{
-						foreach (string argument in File.ReadAllText(cmdline).Split('\0'))
-						{
-							if (argument.Length > 0 && Path.IsPathRooted(argument))
-							{
-								files.Add(argument);
-							}
-						}
-					}
+					files.UnionWith(FilesOf(process));
 				}
 				catch (Exception)
 				{
@@ -50,6 +39,65 @@ namespace LorroMex.PelveLix.Client.Common
 				}
 			}
 			_snapshot = files;
+		}
+
+		/// <summary>
+		/// Ends the processes running the file (full path, any case); true when none of them is left running.
+		/// </summary>
+		public static bool EndProcess(string path)
+		{
+			bool ended = true;
+			foreach (Process process in Process.GetProcesses())
+			{
+				using (process)
+				{
+					bool runs = false;
+					try
+					{
+						runs = FilesOf(process).Exists(delegate(string file) { return StringHelper.IsEqual(file, path); });
+					}
+					catch (Exception)
+					{
+						// A process that ended or is not ours to read is left out.
+					}
+					if (runs)
+					{
+						try
+						{
+							process.Kill();
+							ended &= process.WaitForExit(5000);
+						}
+						catch (InvalidOperationException)
+						{
+							// It ended meanwhile.
+						}
+						catch (Exception)
+						{
+							ended = false;
+						}
+					}
+				}
+			}
+			return ended;
+		}
+
+		/// <summary>The file a process runs and, under Mono, the full paths on its command line.</summary>
+		private static List<string> FilesOf(Process process)
+		{
+			List<string> files = new List<string>();
+			files.Add(process.MainModule.FileName);
+			string cmdline = "/proc/" + process.Id + "/cmdline";
+			if (File.Exists(cmdline))
+			{
+				foreach (string argument in File.ReadAllText(cmdline).Split('\0'))
+				{
+					if (argument.Length > 0 && Path.IsPathRooted(argument))
+					{
+						files.Add(argument);
+					}
+				}
+			}
+			return files;
 		}
 
 		/// <summary>True if the file (full path, any case) was running at the last snapshot; takes one if none was taken.</summary>
