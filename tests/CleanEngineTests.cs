@@ -124,7 +124,8 @@ namespace LorroMex.PelveLix.Client.Tests
             file.FileEntries[0].ComUnregister = true;
             IDefinition definition = Definition(file, FileAction(3, folder), RegistryAction(2, SpyKey), process);
 
-            using (Process spy = Process.Start(program, "60"))
+            Process spy = Process.Start(program, "60");
+            try
             {
                 CleanRun run = Clean(definition);
 
@@ -155,6 +156,14 @@ namespace LorroMex.PelveLix.Client.Tests
                     Assert.Equal("%TEMP%\\x", key.OpenSubKey("Sub").GetValue("Path", null, RegistryValueOptions.DoNotExpandEnvironmentNames));
                 }
                 Assert.DoesNotContain(run.QuarantineFile, QuarantineNames());
+            }
+            finally
+            {
+                if (!spy.HasExited)
+                {
+                    spy.Kill();
+                }
+                spy.Dispose();
             }
 
             CleanRun again = Clean(Definition(FileAction(1, folder)));
