@@ -91,6 +91,18 @@ namespace LorroMex.PelveLix.Client.Common
 			return new DefinitionCollection();
 		}
 
+		/// <summary>Creates a definition without actions.</summary>
+		public static IDefinition CreateDefinition()
+		{
+			return new Definition();
+		}
+
+		/// <summary>Creates a category.</summary>
+		public static ICategory CreateCategory()
+		{
+			return new Category();
+		}
+
 		public static IUpdatableItem CreateUpdatableItem()
 		{
 			return new UpdatableItem();

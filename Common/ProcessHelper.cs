@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 
 namespace LorroMex.PelveLix.Client.Common
 {
@@ -18,7 +20,8 @@ namespace LorroMex.PelveLix.Client.Common
 
 		/// <summary>
 		/// Records the files of the running processes. Under Mono a managed program runs as the mono binary,
-		/// so the full paths on its command line count as well.
+		/// so the full paths on its command line count as well. On Linux the file is read from /proc/<pid>/exe,
+		/// as Mono's MainModule lists every module of the process and takes seconds for a whole snapshot.
 		/// </summary>
 		public static void TakeSnapshot()
 		{
@@ -27,7 +30,11 @@ namespace LorroMex.PelveLix.Client.Common
 			{
 				try
 				{
-					files.Add(process.MainModule.FileName);
+					string file = Environment.OSVersion.Platform == PlatformID.Unix ? ReadLink("/proc/" + process.Id + "/exe") : process.MainModule.FileName;
+					if (file != null)
+					{
+						files.Add(file);
+					}
 					string cmdline = "/proc/" + process.Id + "/cmdline";
 					if (File.Exists(cmdline))
 					{
@@ -61,5 +68,16 @@ namespace LorroMex.PelveLix.Client.Common
 			}
 			return !StringHelper.IsBlank(path) && _snapshot.Contains(path);
 		}
+
+		/// <summary>Gets the target of a symbolic link, or null when it cannot be read.</summary>
+		private static string ReadLink(string path)
+		{
+			byte[] buffer = new byte[4096];
+			int length = readlink(path, buffer, buffer.Length);
+			return length > 0 ? Encoding.UTF8.GetString(buffer, 0, length) : null;
+		}
+
+		[DllImport("libc", SetLastError = true)]
+		private static extern int readlink(string path, byte[] buffer, int size);
 	}
 }
