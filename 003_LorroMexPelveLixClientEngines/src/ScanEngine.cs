@@ -160,26 +160,32 @@ namespace LorroMex.PelveLix.Client.Engines
 		public void Pause()
 		{
 			EnsureNotDisposed();
-			if(_state != EngineState.Running)
+			lock(this)
 			{
-				throw new InvalidOperationException("Pause is only supported if scan engine is currently running.");
-			}
+				if(_state != EngineState.Running)
+				{
+					throw new InvalidOperationException("Pause is only supported if scan engine is currently running.");
+				}
 
-			_resumed.Reset();
-			_state = EngineState.Paused;
+				_resumed.Reset();
+				_state = EngineState.Paused;
+			}
 		}
 
 		/// <summary>Resumes the paused scan.</summary>
 		public void Resume()
 		{
 			EnsureNotDisposed();
-			if(_state != EngineState.Paused)
+			lock(this)
 			{
-				throw new InvalidOperationException("Resume is only supported if scan engine is currently paused.");
-			}
+				if(_state != EngineState.Paused)
+				{
+					throw new InvalidOperationException("Resume is only supported if scan engine is currently paused.");
+				}
 
-			_state = EngineState.Running;
-			_resumed.Set();
+				_state = EngineState.Running;
+				_resumed.Set();
+			}
 		}
 
 		/// <summary>
@@ -189,17 +195,17 @@ namespace LorroMex.PelveLix.Client.Engines
 		public void Stop()
 		{
 			EnsureNotDisposed();
-			if(_state != EngineState.Running && _state != EngineState.Paused)
-			{
-				throw new InvalidOperationException("Stop is only supported if scan engine is currently running or paused.");
-			}
-
 			lock(this)
 			{
+				if(_state != EngineState.Running && _state != EngineState.Paused)
+				{
+					throw new InvalidOperationException("Stop is only supported if scan engine is currently running or paused.");
+				}
+
 				_stopping = true;
 				_state = EngineState.Aborted;
+				_resumed.Set();
 			}
-			_resumed.Set();
 		}
 
 		/// <summary>Gets the report files of the past scans, the newest first.</summary>
@@ -237,11 +243,14 @@ namespace LorroMex.PelveLix.Client.Engines
 		/// <summary>Stops a running scan and releases this instance.</summary>
 		public void Dispose()
 		{
-			if(!_isDisposed && (_state == EngineState.Running || _state == EngineState.Paused))
+			lock(this)
 			{
-				Stop();
+				if(!_isDisposed && (_state == EngineState.Running || _state == EngineState.Paused))
+				{
+					Stop();
+				}
+				_isDisposed = true;
 			}
-			_isDisposed = true;
 		}
 
 		#endregion
