@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 
 namespace LorroMex.PelveLix.Client.Common
 {
@@ -85,7 +87,12 @@ namespace LorroMex.PelveLix.Client.Common
 		private static List<string> FilesOf(Process process)
 		{
 			List<string> files = new List<string>();
-			files.Add(process.MainModule.FileName);
+			// Mono's MainModule is slow across all processes; on Unix the process's file is the link /proc/<pid>/exe.
+			string file = Environment.OSVersion.Platform == PlatformID.Unix ? ReadLink("/proc/" + process.Id + "/exe") : process.MainModule.FileName;
+			if (file != null)
+			{
+				files.Add(file);
+			}
 			string cmdline = "/proc/" + process.Id + "/cmdline";
 			if (File.Exists(cmdline))
 			{
@@ -109,5 +116,16 @@ namespace LorroMex.PelveLix.Client.Common
 			}
 			return !StringHelper.IsBlank(path) && _snapshot.Contains(path);
 		}
+
+		/// <summary>Gets the target of a symbolic link, or null when it cannot be read.</summary>
+		private static string ReadLink(string path)
+		{
+			byte[] buffer = new byte[4096];
+			int length = readlink(path, buffer, buffer.Length);
+			return length > 0 ? Encoding.UTF8.GetString(buffer, 0, length) : null;
+		}
+
+		[DllImport("libc", SetLastError = true)]
+		private static extern int readlink(string path, byte[] buffer, int size);
 	}
 }
