@@ -2,11 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.InteropServices;
+using System.Text;
 
 namespace LorroMex.PelveLix.Client.Common
 {
 	/// <summary>
-	/// Tells whether a file is running, from a snapshot of the running processes.
+	/// Tells whether a file is running, from a snapshot of the running processes, and ends the processes of a file.
 	/// </summary>
 	public sealed class ProcessHelper
 	{
@@ -27,18 +29,7 @@ namespace LorroMex.PelveLix.Client.Common
 			{
 				try
 				{
-					files.Add(process.MainModule.FileName);
-					string cmdline = "/proc/" + process.Id + "/cmdline";
-					if (File.Exists(cmdline))
-					{
-						foreach (string argument in File.ReadAllText(cmdline).Split('\0'))
-						{
-							if (argument.Length > 0 && Path.IsPathRooted(argument))
-							{
-								files.Add(argument);
-							}
-						}
-					}
+					files.UnionWith(FilesOf(process));
 				}
 				catch (Exception)
 				{
@@ -52,6 +43,70 @@ namespace LorroMex.PelveLix.Client.Common
 			_snapshot = files;
 		}
 
+		/// <summary>
+		/// Ends the processes running the file (full path, any case); true when none of them is left running.
+		/// </summary>
+		public static bool EndProcess(string path)
+		{
+			bool ended = true;
+			foreach (Process process in Process.GetProcesses())
+			{
+				using (process)
+				{
+					bool runs = false;
+					try
+					{
+						runs = FilesOf(process).Exists(delegate(string file) { return StringHelper.IsEqual(file, path); });
+					}
+					catch (Exception)
+					{
+						// A process that ended or is not ours to read is left out.
+					}
+					if (runs)
+					{
+						try
+						{
+							process.Kill();
+							ended &= process.WaitForExit(5000);
+						}
+						catch (InvalidOperationException)
+						{
+							// It ended meanwhile.
+						}
+						catch (Exception)
+						{
+							ended = false;
+						}
+					}
+				}
+			}
+			return ended;
+		}
+
+		/// <summary>The file a process runs and, under Mono, the full paths on its command line.</summary>
+		private static List<string> FilesOf(Process process)
+		{
+			List<string> files = new List<string>();
+			// Mono's MainModule is slow across all processes; on Unix the process's file is the link /proc/<pid>/exe.
+			string file = Environment.OSVersion.Platform == PlatformID.Unix ? ReadLink("/proc/" + process.Id + "/exe") : process.MainModule.FileName;
+			if (file != null)
+			{
+				files.Add(file);
+			}
+			string cmdline = "/proc/" + process.Id + "/cmdline";
+			if (File.Exists(cmdline))
+			{
+				foreach (string argument in File.ReadAllText(cmdline).Split('\0'))
+				{
+					if (argument.Length > 0 && Path.IsPathRooted(argument))
+					{
+						files.Add(argument);
+					}
+				}
+			}
+			return files;
+		}
+
 		/// <summary>True if the file (full path, any case) was running at the last snapshot; takes one if none was taken.</summary>
 		public static bool IsRunning(string path)
 		{
@@ -61,5 +116,16 @@ namespace LorroMex.PelveLix.Client.Common
 			}
 			return !StringHelper.IsBlank(path) && _snapshot.Contains(path);
 		}
+
+		/// <summary>Gets the target of a symbolic link, or null when it cannot be read.</summary>
+		private static string ReadLink(string path)
+		{
+			byte[] buffer = new byte[4096];
+			int length = readlink(path, buffer, buffer.Length);
+			return length > 0 ? Encoding.UTF8.GetString(buffer, 0, length) : null;
+		}
+
+		[DllImport("libc", SetLastError = true)]
+		private static extern int readlink(string path, byte[] buffer, int size);
 	}
 }
