@@ -30,6 +30,8 @@ namespace LorroMex.PelveLix.Client.Tests
             Assert.Equal(0, Run("Install.exe", "install").Item2);
             AppFolder.CompileProgram(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "programs", "ControlCenterRunner.cs")),
                 Path.Combine(app, "ControlCenterRunner.exe"), "System.dll", "System.Windows.Forms.dll", Path.Combine(app, "LorroMex.PelveLix.Client.Common.dll"));
+            // The runner reads the settings of the program it starts, such as the definitions' database provider.
+            File.Copy(Path.Combine(app, "SWKCC.exe.config"), Path.Combine(app, "ControlCenterRunner.exe.config"));
         }
 
         private static void Copy(string from, string to)
@@ -83,8 +85,10 @@ namespace LorroMex.PelveLix.Client.Tests
         {
             string[] lines = Steps("start", "print:lblHomeRemaining", Past, "click:cmdNext", "print:Text", "print:lblHomeLicense",
                 "print:lblHomeLicenseInfo", "print:lblHomeSpyShield", "print:lblHomeRunSpyShield", "print:lblHomeAutoUpdate", "print:lblHomeRunAutoUpdate",
-                "print:lblHomeRunDefinition", "click:taskQuit");
+                "print:lblHomeDefinition", "print:lblHomeDefinitionInfo", "print:lblHomeRunDefinition", "click:taskQuit");
 
+            Assert.Matches(@"^lblHomeDefinitionInfo=Version \d+(\.\d+)+, released on ", lines[9]);
+            lines[9] = "lblHomeDefinitionInfo";
             Assert.Equal(new[]
             {
                 "lblHomeRemaining=You have 7 days remaining in your free trial period, after that you must activate to use all functionalities. You will be prompted periodically for Activation.",
@@ -96,6 +100,8 @@ namespace LorroMex.PelveLix.Client.Tests
                 // Only a licensed user may turn auto update on.
                 "lblHomeAutoUpdate=Auto Update is disabled.",
                 "lblHomeRunAutoUpdate=(hidden) Click here to enable Auto Update.",
+                "lblHomeDefinition=Definition file is upto date.",
+                "lblHomeDefinitionInfo",
                 "lblHomeRunDefinition=Click here to download the latest definition.",
                 "ended",
             }, lines);
