@@ -128,14 +128,14 @@ namespace LorroMex.PelveLix.Client.Tests
         public void BackForwardHomeAndTaskPaneShowTheirViews()
         {
             string[] lines = Steps("start", Past, "click:cmdNext", "click:taskSetting", "print:cmdSettingSave", "click:tlbbtnBack", "print:lblHomeLicense",
-                "click:tlbbtnForward", "print:cmdSettingSave", "click:taskReport", "print:cmdReportView", "click:taskQuarantine", "print:cmdBackupRestore",
+                "click:tlbbtnForward", "print:cmdSettingSave", "click:taskReport", "print:lblReportScan", "click:taskQuarantine", "print:lblBackupText",
                 "click:taskUpdate", "print:cmdUpdateCheck", "click:taskScan", "print:cmdScanMethodStart", "click:tlbbtnHome", "print:lblHomeLicense",
                 "print:cmdScanMethodStart", "click:taskQuit");
 
             Assert.Equal(new[]
             {
-                "cmdSettingSave=&Save", "lblHomeLicense=You are using a trial version.", "cmdSettingSave=&Save", "cmdReportView=&View",
-                "cmdBackupRestore=&Restore", "cmdUpdateCheck=&Check", "cmdScanMethodStart=&Scan", "lblHomeLicense=You are using a trial version.",
+                "cmdSettingSave=&Save", "lblHomeLicense=You are using a trial version.", "cmdSettingSave=&Save", "lblReportScan=Scan history is empty.",
+                "lblBackupText=Quarantine list is empty.", "cmdUpdateCheck=&Check", "cmdScanMethodStart=&Scan", "lblHomeLicense=You are using a trial version.",
                 "cmdScanMethodStart=(hidden) &Scan", "ended",
             }, lines);
         }
