@@ -1,5 +1,5 @@
 // Stand-in for the OLE DB provider with Jet, which Mono lacks: the exes' .config maps the
-// invariant name "System.Data.OleDb" to this factory, whose connections hand on to SQLite.
+// invariant name "Microsoft.Jet.OLEDB.4.0" (DataHelper asks for it) to this factory, whose connections hand on to SQLite.
 using System;
 using System.Data.Common;
 
