@@ -28,6 +28,14 @@ namespace LorroMex.PelveLix.Client.Tests
             Environment.SetEnvironmentVariable("CommonProgramFiles", CommonFiles);
             Environment.SetEnvironmentVariable("SystemDrive", Root);
             Environment.SetEnvironmentVariable("TEMP", Path.Combine(Root, "Temp"));
+
+            // The tests run on an installed application folder: the install encrypts Definitions.dat in place.
+            string definitions = Path.Combine(LorroMex.PelveLix.Client.Common.AppSetting.ApplicationPath, "Definitions.dat");
+            byte[] data = File.ReadAllBytes(definitions);
+            if (LorroMex.PelveLix.Client.Common.Crypto.DecryptByte(data) == null)
+            {
+                File.WriteAllBytes(definitions, LorroMex.PelveLix.Client.Common.Crypto.EncryptByte(data));
+            }
         }
     }
 

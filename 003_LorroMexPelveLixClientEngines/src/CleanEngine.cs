@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Xml;
@@ -23,7 +22,6 @@ namespace LorroMex.PelveLix.Client.Engines
 	public sealed class CleanEngine : ICleanEngine
 	{
 		private const string QUARANTINE_FOLDER = "Quarantine";
-		private const string CUSTOM_ACTIONS_FOLDER = "CustomActions";
 
 		private IDefinitionCollection _definitions;
 		private EngineState _state = EngineState.Ready;
@@ -571,9 +569,7 @@ namespace LorroMex.PelveLix.Client.Engines
 		/// <summary>Runs a custom action's Clean, which writes what it removes into the media.</summary>
 		private static bool CleanCustom(ICustomActionInfo info, XmlTextWriter media)
 		{
-			// A rooted assembly file is taken as it is.
-			string file = Path.Combine(Path.Combine(AppSetting.ApplicationPath, CUSTOM_ACTIONS_FOLDER), info.Assembly.File);
-			ICustomAction custom = (ICustomAction) Assembly.LoadFrom(file).CreateInstance(info.TypeName);
+			ICustomAction custom = ScanEngine.CreateCustomAction(info);
 			media.WriteStartElement("custom");
 			media.WriteAttributeString("type", info.TypeName);
 			try

@@ -501,9 +501,18 @@ namespace LorroMex.PelveLix.Client.Engines
 			return index;
 		}
 
+		/// <summary>
+		/// Creates a definition's custom action from its assembly in the CustomActions folder (a rooted
+		/// assembly file is taken as it is).
+		/// </summary>
+		internal static ICustomAction CreateCustomAction(ICustomActionInfo info)
+		{
+			Assembly assembly = Assembly.LoadFrom(Path.Combine(Path.Combine(AppSetting.ApplicationPath, "CustomActions"), info.Assembly.File));
+			return (ICustomAction) Activator.CreateInstance(assembly.GetType(info.TypeName, true));
+		}
+
 		private void SearchCustomActions(IDefinitionCollection definitions)
 		{
-			Dictionary<string, Assembly> assemblies = new Dictionary<string, Assembly>(StringComparer.OrdinalIgnoreCase);
 			foreach(KeyValuePair<IDefinition, ICustomActionInfo> item in ActionsOf<ICustomActionInfo>(definitions))
 			{
 				ICustomActionInfo info = item.Value;
@@ -511,13 +520,7 @@ namespace LorroMex.PelveLix.Client.Engines
 				IActionCollection actions = null;
 				try
 				{
-					Assembly assembly;
-					if(!assemblies.TryGetValue(info.Assembly.File, out assembly))
-					{
-						assembly = Assembly.LoadFrom(Path.Combine(Path.Combine(AppSetting.ApplicationPath, "CustomActions"), info.Assembly.File));
-						assemblies.Add(info.Assembly.File, assembly);
-					}
-					actions = ((ICustomAction) Activator.CreateInstance(assembly.GetType(info.TypeName, true))).Scan();
+					actions = CreateCustomAction(info).Scan();
 				}
 				catch(Exception e)
 				{
