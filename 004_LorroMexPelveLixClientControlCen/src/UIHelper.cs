@@ -106,10 +106,25 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 
 		/// <summary>
 		/// Starts AppStarter, which puts a downloaded update in place and then starts the Control
-		/// Center again, and SpyShield too when it was stopped for the update.
+		/// Center again, and SpyShield too when it was stopped for the update. A new AppStarter,
+		/// which cannot replace itself, is put in place first.
 		/// </summary>
 		public static void StartNewVersion(bool startService)
 		{
+			string starter = Path.Combine(AppSetting.Instance.TempPath, "AppStarter.starter");
+			try
+			{
+				if (File.Exists(Path.Combine(starter, "AppStarter.exe.starter")))
+				{
+					File.Copy(Path.Combine(starter, "AppStarter.exe.starter"), Path.Combine(AppSetting.ApplicationPath, "AppStarter.exe"), true);
+					Directory.Delete(starter, true);
+				}
+			}
+			catch (Exception ex)
+			{
+				DebugLogger.WriteOnlineUpdateException(ex);
+			}
+
 			// AppStarter drops the first character of its argument, the marker.
 			string programs = "*SWKCC.exe";
 			if (startService)
