@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Text;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace LorroMex.PelveLix.Client.Tests
@@ -15,6 +18,7 @@ namespace LorroMex.PelveLix.Client.Tests
 
         private readonly string root = AppFolder.NewScratch();
         private readonly string app;
+        private readonly int port = ProductServiceStandIn.FreePort();
 
         public ControlCenterTests()
         {
@@ -27,6 +31,9 @@ namespace LorroMex.PelveLix.Client.Tests
             // The browser: it only notes the address it is given.
             File.WriteAllText(Path.Combine(root, "path", "xdg-open"), "#!/bin/sh\necho \"$@\" >> \"" + Path.Combine(root, "browser.txt") + "\"\n");
             Process.Start("chmod", "+x \"" + Path.Combine(root, "path", "xdg-open") + "\"").WaitForExit();
+            // The install encrypts the settings, which name the product service stand-in's port.
+            string setting = Path.Combine(app, "setting.config");
+            File.WriteAllText(setting, File.ReadAllText(setting).Replace(ProductServiceStandIn.Url(8731), ProductServiceStandIn.Url(port)));
             Assert.Equal(0, Run("Install.exe", "install").Item2);
             AppFolder.CompileProgram(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "programs", "ControlCenterRunner.cs")),
                 Path.Combine(app, "ControlCenterRunner.exe"), "System.dll", "System.Windows.Forms.dll", Path.Combine(app, "LorroMex.PelveLix.Client.Common.dll"));
@@ -187,6 +194,51 @@ namespace LorroMex.PelveLix.Client.Tests
 
             Assert.Equal(0, result.Item2);
             Assert.Equal(autoStart, AppFolder.WaitFor(() => File.Exists(marker), autoStart ? 15000 : 3000));
+        }
+
+        [Fact]
+        public void DownloadedUpdateIsPutInPlaceAndTheNewVersionStarts()
+        {
+            string packages = Path.Combine(root, "packages"), marker = Path.Combine(root, "restarted.txt");
+            Directory.CreateDirectory(packages);
+            AppFolder.CompileProgram("class P { static void Main() { System.IO.File.WriteAllText(@\"" + marker + "\", \"ran\"); } }", Path.Combine(root, "SWKCC.exe"));
+            byte[] controlCenter = File.ReadAllBytes(Path.Combine(root, "SWKCC.exe"));
+            // The new starter is the built one with bytes after its end, which the runtime does not read.
+            byte[] starter = File.ReadAllBytes(Path.Combine(app, "AppStarter.exe")).Concat(Encoding.UTF8.GetBytes("newer")).ToArray();
+            foreach (Tuple<string, byte[]> package in new[] { Tuple.Create("SWKCC.exe_2.0.0.0", controlCenter), Tuple.Create("AppStarter.exe_1.0.0.1", starter) })
+            {
+                using (ZipOutputStream zip = new ZipOutputStream(File.Create(Path.Combine(packages, package.Item1 + ".zip"))))
+                {
+                    zip.PutNextEntry(new ZipEntry(package.Item1.Split('_')[0]));
+                    zip.Write(package.Item2, 0, package.Item2.Length);
+                }
+            }
+
+            string[] lines;
+            using (new ProductServiceStandIn(packages, port))
+            {
+                lines = Steps("start", Past, "click:cmdNext", "click:taskUpdate", "click:cmdUpdateCheck", "wait:lvwUpdateUpdate", "print:lvwUpdateUpdate",
+                    "answer:Yes", "click:cmdUpdateDownload");
+            }
+
+            Assert.Equal(new[] { "lvwUpdateUpdate=AppStarter.exe 1.0.0.1|SWKCC.exe 2.0.0.0", "dialog MessageBoxForm [Update complete] Yes", "ended" }, lines);
+            Assert.True(AppFolder.WaitFor(() => File.Exists(marker), 20000), "AppStarter did not start the new version");
+            Assert.Equal(controlCenter, File.ReadAllBytes(Path.Combine(app, "SWKCC.exe")));
+            Assert.Equal(starter, File.ReadAllBytes(Path.Combine(app, "AppStarter.exe")));
+            Assert.Empty(Directory.GetDirectories(Path.Combine(app, "Temp")));
+        }
+
+        [Fact]
+        public void ActivationWithTheSavedKeyIsRefusedAndTheTrialGoesOn()
+        {
+            string[] lines;
+            using (new ProductServiceStandIn(root, port))
+            {
+                lines = Steps("start", "click:optHomeKey", "click:cmdNext", "type:txtKey1=0A1B2C3D", "type:txtKey2=1111", "type:txtKey3=2222", "type:txtKey4=3333",
+                    "type:txtKey5=444455556666", "answer:Yes", "click:cmdSave", "answer:No", "wait:cmdNext", Past, "click:cmdNext", "print:Text", "click:taskQuit");
+            }
+
+            Assert.Equal(new[] { "dialog MessageBoxForm [Activate?] Yes", "dialog MessageBoxForm [Change Key?] No", "Text=SpywareKill™ - Trial", "ended" }, lines);
         }
     }
 }

@@ -1,8 +1,5 @@
 using System;
-using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Threading;
@@ -51,40 +48,13 @@ namespace LorroMex.PelveLix.Client.Tests
         }
 
         /// <summary>Points the settings at a free loopback port and, when asked, starts the stand-in there.</summary>
-        private Process StartService(bool start)
+        private ProductServiceStandIn StartService(bool start)
         {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint) probe.LocalEndpoint).Port;
-            probe.Stop();
-            string xml = "<root><engineSetting><service url=\"http://127.0.0.1:" + port + "/services/ProductService.asmx\"/></engineSetting></root>";
+            int port = ProductServiceStandIn.FreePort();
+            string xml = "<root><engineSetting><service url=\"" + ProductServiceStandIn.Url(port) + "\"/></engineSetting></root>";
             File.WriteAllBytes(AppSetting.ConfigPath, Crypto.EncryptByte(Encoding.UTF8.GetBytes(xml)));
             typeof(Setting).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            if (!start)
-            {
-                return null;
-            }
-
-            string exe = Path.Combine(AppFolder.Bin, "..", "stubs", "ProductService", "bin", "ProductService.exe");
-            ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + exe + "\" \"" + _packages + "\" " + port) { UseShellExecute = false, RedirectStandardOutput = true };
-            Process service = Process.Start(info);
-            ManualResetEvent listening = new ManualResetEvent(false);
-            service.OutputDataReceived += (s, e) => listening.Set();
-            service.BeginOutputReadLine();
-            if (!listening.WaitOne(30000))
-            {
-                Stop(service);
-                throw new TimeoutException("the product service stand-in did not start");
-            }
-            return service;
-        }
-
-        /// <summary>Stops the stand-in.</summary>
-        private static void Stop(Process service)
-        {
-            service.Kill();
-            service.WaitForExit();
-            service.Dispose();
+            return start ? new ProductServiceStandIn(_packages, port) : null;
         }
 
         /// <summary>Checks for updates and waits for the answer.</summary>
@@ -100,7 +70,7 @@ namespace LorroMex.PelveLix.Client.Tests
         [Fact]
         public void CheckListsTheNewerComponentsAndDownloadUnpacksThemIntoTemp()
         {
-            Process service = StartService(true);
+            ProductServiceStandIn service = StartService(true);
             try
             {
                 CheckUpdateCompleteEventArgs check = Check();
@@ -122,14 +92,14 @@ namespace LorroMex.PelveLix.Client.Tests
             }
             finally
             {
-                Stop(service);
+                service.Dispose();
             }
         }
 
         [Fact]
         public void PackageWithWrongHashIsDownloadedOnceMoreThenTheUpdateFails()
         {
-            Process service = StartService(true);
+            ProductServiceStandIn service = StartService(true);
             try
             {
                 CheckUpdateCompleteEventArgs check = Check();
@@ -151,7 +121,7 @@ namespace LorroMex.PelveLix.Client.Tests
             }
             finally
             {
-                Stop(service);
+                service.Dispose();
             }
         }
 
@@ -172,7 +142,7 @@ namespace LorroMex.PelveLix.Client.Tests
             File.Delete(Path.Combine(AppSetting.ApplicationPath, "license.bin"));
             Guid key = Guid.NewGuid();
             AppSetting.Instance.UnlockKey = key;
-            Process service = StartService(true);
+            ProductServiceStandIn service = StartService(true);
             try
             {
                 ActivationCompleteEventArgs result = null;
@@ -190,7 +160,7 @@ namespace LorroMex.PelveLix.Client.Tests
             finally
             {
                 AppSetting.Instance.UnlockKey = Guid.Empty;
-                Stop(service);
+                service.Dispose();
             }
         }
     }

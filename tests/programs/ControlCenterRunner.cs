@@ -8,7 +8,7 @@ using LorroMex.PelveLix.Client.Common;
 /// Starts the Control Center (SWKCC.exe beside this program) through its own Main and works it as a user would, one
 /// step per timer tick; each step and each dialog prints a line. Steps before "start" run first:
 /// "pref:Name=value" (a UserPreference), "ignore:id=name". After it: "click:field" (a control, toolbar button or menu
-/// item of the front form; a disabled one prints so), "type:field=text", "check:field=item" (a checked list's item), "print:field" ("print:Text" for the
+/// item of the front form; a disabled one prints so), "wait:field" (until the control shows enabled, at most 40 s), "type:field=text", "check:field=item" (a checked list's item), "print:field" ("print:Text" for the
 /// form's title), "answer:Yes"
 /// (for the next message box; OK, else No, otherwise). Other windows are printed and closed.
 /// </summary>
@@ -17,6 +17,7 @@ public static class ControlCenterRunner
 	private static readonly Queue Answers = new Queue();
 	private static string[] _steps;
 	private static int _next;
+	private static int _waits;
 
 	[STAThread]
 	public static void Main(string[] args)
@@ -118,7 +119,14 @@ public static class ControlCenterRunner
 			}
 		}
 		object target = pair[0] == "Text" ? front : front.GetType().GetField(pair[0], BindingFlags.NonPublic | BindingFlags.Instance).GetValue(front);
-		if (step.StartsWith("click:"))
+		if (step.StartsWith("wait:"))
+		{
+			if (!(((Control)target).Visible && ((Control)target).Enabled) && ++_waits < 100)
+			{
+				_next--;
+			}
+		}
+		else if (step.StartsWith("click:"))
 		{
 			Click(target);
 		}
@@ -175,6 +183,15 @@ public static class ControlCenterRunner
 		if (target is Form)
 		{
 			return ((Form)target).Text;
+		}
+		if (target is ListView)
+		{
+			ArrayList rows = new ArrayList();
+			foreach (ListViewItem item in ((ListView)target).Items)
+			{
+				rows.Add(item.SubItems[0].Text + " " + item.SubItems[1].Text);
+			}
+			return string.Join("|", (string[])rows.ToArray(typeof(string)));
 		}
 		Control control = (Control)target;
 		string text = control.Text;
