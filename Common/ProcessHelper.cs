@@ -55,11 +55,20 @@ namespace LorroMex.PelveLix.Client.Common
 		/// <summary>True if the file (full path, any case) was running at the last snapshot; takes one if none was taken.</summary>
 		public static bool IsRunning(string path)
 		{
-			if (_snapshot == null)
+			return !StringHelper.IsBlank(path) && RunningFiles.Contains(path);
+		}
+
+		/// <summary>The files (full paths) running at the last snapshot; takes one if none was taken.</summary>
+		public static ICollection<string> RunningFiles
+		{
+			get
 			{
-				TakeSnapshot();
+				if (_snapshot == null)
+				{
+					TakeSnapshot();
+				}
+				return _snapshot;
 			}
-			return !StringHelper.IsBlank(path) && _snapshot.Contains(path);
 		}
 	}
 }

@@ -1,0 +1,86 @@
+/* Stand-in for User32.dll on Linux, under Mono's X11 driver: ShowWindow and SetWindowPos, with which the
+   protection popup shows itself in front without taking the focus. A Control's Handle under Mono is its
+   X11 client window; the top-level window that holds it (Mono's "whole window") is found through
+   XQueryTree. Each call maps, raises, moves or sizes that window through Xlib on a display connection of
+   its own and never sets the input focus; X errors during a call are ignored. Mono keeps its own record of
+   what shows and paints only that, so its form must still be made visible by the caller. */
+#include <X11/Xlib.h>
+
+#define SW_HIDE 0
+#define HWND_TOPMOST (-1)
+#define SWP_NOSIZE 0x0001
+#define SWP_NOMOVE 0x0002
+#define SWP_NOZORDER 0x0004
+
+static Display *display;
+static int (*previous_handler)(Display *, XErrorEvent *);
+
+static int ignore_error(Display *d, XErrorEvent *e)
+{
+	(void)d; (void)e;
+	return 0;
+}
+
+/* Opens the connection once and sets the error handler for one call; end_call puts Mono's back. */
+static Display *begin_call(void)
+{
+	if (display == NULL)
+		display = XOpenDisplay(NULL);
+	if (display != NULL)
+		previous_handler = XSetErrorHandler(ignore_error);
+	return display;
+}
+
+static void end_call(void)
+{
+	XSync(display, False);
+	XSetErrorHandler(previous_handler);
+}
+
+/* The window right under the root that holds the given one. */
+static Window top_level(Window window)
+{
+	Window root, parent, *children;
+	unsigned int count;
+	while (XQueryTree(display, window, &root, &parent, &children, &count)) {
+		if (children != NULL)
+			XFree(children);
+		if (parent == root || parent == None)
+			break;
+		window = parent;
+	}
+	return window;
+}
+
+/* Returns whether the window was visible before, as ShowWindow does. */
+int ShowWindow(void *hwnd, int command)
+{
+	if (hwnd == NULL || begin_call() == NULL)
+		return 0;
+	Window client = (Window)hwnd, top = top_level(client);
+	XWindowAttributes attributes;
+	int was_visible = XGetWindowAttributes(display, top, &attributes) && attributes.map_state != IsUnmapped;
+	if (command == SW_HIDE) {
+		XUnmapWindow(display, top);
+	} else {
+		XMapRaised(display, top);
+	}
+	end_call();
+	return was_visible;
+}
+
+/* X has no windows of zero width or height: such a size is left as it is. */
+int SetWindowPos(void *hwnd, int insert_after, int x, int y, int cx, int cy, unsigned int flags)
+{
+	if (hwnd == NULL || begin_call() == NULL)
+		return 0;
+	Window top = top_level((Window)hwnd);
+	if (!(flags & SWP_NOMOVE))
+		XMoveWindow(display, top, x, y);
+	if (!(flags & SWP_NOSIZE) && cx > 0 && cy > 0)
+		XResizeWindow(display, top, (unsigned int)cx, (unsigned int)cy);
+	if (!(flags & SWP_NOZORDER) && insert_after == HWND_TOPMOST)
+		XRaiseWindow(display, top);
+	end_call();
+	return 1;
+}
