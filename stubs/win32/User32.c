@@ -1,10 +1,36 @@
-/* Stand-in for User32.dll on Linux, under Mono's X11 driver: ShowWindow and SetWindowPos, with which the
-   protection popup shows itself in front without taking the focus. A Control's Handle under Mono is its
-   X11 client window; the top-level window that holds it (Mono's "whole window") is found through
-   XQueryTree. Each call maps, raises, moves or sizes that window through Xlib on a display connection of
-   its own and never sets the input focus; X errors during a call are ignored. Mono keeps its own record of
-   what shows and paints only that, so its form must still be made visible by the caller. */
+/*
+ * Stand-in for User32.dll on Linux (bin/libUser32.so). ExitWindowsEx never logs off, restarts or
+ * shuts down this machine: it reports that it was asked, with its flags, as a line
+ * "ExitWindowsEx <flags>" appended to the file named by SWK_POWER_LOG (stderr when that is unset),
+ * and succeeds. CallWindowProc has no window procedure to call here and returns 0.
+ *
+ * ShowWindow and SetWindowPos, with which the protection popup shows itself in front without taking
+ * the focus, work under Mono's X11 driver: a Control's Handle under Mono is its X11 client window, and
+ * the top-level window that holds it (Mono's "whole window") is found through XQueryTree. Each call
+ * maps, raises, moves or sizes that window through Xlib on a display connection of its own and never
+ * sets the input focus; X errors during a call are ignored. Mono keeps its own record of what shows
+ * and paints only that, so its form must still be made visible by the caller.
+ */
+#include <stdio.h>
+#include <stdlib.h>
 #include <X11/Xlib.h>
+
+int ExitWindowsEx(int flags, int reserved)
+{
+	(void)reserved;
+	const char *name = getenv("SWK_POWER_LOG");
+	FILE *f = name != NULL ? fopen(name, "a") : NULL;
+	fprintf(f != NULL ? f : stderr, "ExitWindowsEx %d\n", flags);
+	if (f != NULL)
+		fclose(f);
+	return 1;
+}
+
+int CallWindowProc(int proc, int hwnd, int msg, int wParam, int lParam)
+{
+	(void)proc; (void)hwnd; (void)msg; (void)wParam; (void)lParam;
+	return 0;
+}
 
 #define SW_HIDE 0
 #define HWND_TOPMOST (-1)
