@@ -86,15 +86,21 @@ namespace LorroMex.PelveLix.Client.Common
 			return (ICleanEngine) CreateEngine("CleanEngine");
 		}
 
+		public static IDefinitionCollection CreateDefinitionCollection()
+		{
+			return new DefinitionCollection();
+		}
+
 		/// <summary>Creates a definition without actions.</summary>
 		public static IDefinition CreateDefinition()
 		{
 			return new Definition();
 		}
 
-		public static IDefinitionCollection CreateDefinitionCollection()
+		/// <summary>Creates a category.</summary>
+		public static ICategory CreateCategory()
 		{
-			return new DefinitionCollection();
+			return new Category();
 		}
 
 		public static IUpdatableItem CreateUpdatableItem()
