@@ -67,7 +67,7 @@ namespace LorroMex.PelveLix.Client.Tests
         }
 
         /// <summary>Builds Definitions.dat from the shipped script (plus extra SQL) and installs it encrypted.</summary>
-        private static void InstallDefinitions(string extraSql = "")
+        internal static void InstallDefinitions(string extraSql = "")
         {
             string dat = Path.Combine(AppFolder.NewScratch(), "Definitions.dat");
             ProcessStartInfo info = new ProcessStartInfo("sqlite3", "-bail \"" + dat + "\"") { UseShellExecute = false, RedirectStandardInput = true };

@@ -9,6 +9,7 @@ using System.Runtime.CompilerServices;
 using System.Text;
 using System.Threading;
 using Microsoft.Win32;
+using LorroMex.SpyWatcher;
 using LorroMex.PelveLix.Client.Common;
 
 namespace LorroMex.PelveLix.Client.Engines
@@ -281,25 +282,7 @@ namespace LorroMex.PelveLix.Client.Engines
 				SearchFileSystem(definitions, _scanType == ScanType.Full ? IndexFiles(definitions) : null);
 				SearchCustomActions(definitions);
 
-				// The found definitions are new objects holding only what was found, in their
-				// execution sequence; the UI and the clean engine use these very objects.
-				for(int i = 0; i < definitions.Count; i++)
-				{
-					List<IAction> actions;
-					if(_found.TryGetValue(definitions[i], out actions))
-					{
-						IDefinition definition = ObjectFactory.CreateDefinition();
-						definition.Id = definitions[i].Id;
-						definition.Name = definitions[i].Name;
-						definition.Category = definitions[i].Category;
-						foreach(IAction action in actions.OrderBy(a => a.ExecutionSequence))
-						{
-							definition.Actions.Add(action);
-						}
-						result.Add(definition);
-					}
-				}
-
+				result = Collect(definitions);
 				WriteReport(result, started);
 				if(_log)
 				{
@@ -324,6 +307,32 @@ namespace LorroMex.PelveLix.Client.Engines
 				_state = EngineState.Completed;
 			}
 			EventInvoker.Invoke(_completedHandler, this, new CompleteEventArgs(result));
+		}
+
+		/// <summary>
+		/// Gets the found definitions, in the definitions' order: new objects holding only what was
+		/// found, in their execution sequence; the UI and the clean engine use these very objects.
+		/// </summary>
+		private IDefinitionCollection Collect(IDefinitionCollection definitions)
+		{
+			IDefinitionCollection result = ObjectFactory.CreateDefinitionCollection();
+			for(int i = 0; i < definitions.Count; i++)
+			{
+				List<IAction> actions;
+				if(_found.TryGetValue(definitions[i], out actions))
+				{
+					IDefinition definition = ObjectFactory.CreateDefinition();
+					definition.Id = definitions[i].Id;
+					definition.Name = definitions[i].Name;
+					definition.Category = definitions[i].Category;
+					foreach(IAction action in actions.OrderBy(a => a.ExecutionSequence))
+					{
+						definition.Actions.Add(action);
+					}
+					result.Add(definition);
+				}
+			}
+			return result;
 		}
 
 		private void SearchProcesses(IDefinitionCollection definitions)
@@ -723,6 +732,169 @@ namespace LorroMex.PelveLix.Client.Engines
 				}
 			}
 			return sb.ToString();
+		}
+
+		#endregion
+
+		#region Monitor
+
+		/// <summary>
+		/// Checks one item that the protection's watchers saw change, on the caller's thread. The
+		/// definitions that name the item are searched for its kind as a scan searches them, a changed
+		/// file counting as a file that a full scan's walk found. The check and what it finds go to
+		/// the log's monitor lines when the user keeps a log.
+		/// </summary>
+		/// <param name="definitions">The definitions to check against.</param>
+		/// <param name="change">The changed item.</param>
+		/// <returns>The first definition found, holding what removes the item, or null.</returns>
+		internal IDefinition Check(IDefinitionCollection definitions, ChangeArgs change)
+		{
+			bool log = AppSetting.Instance.UserPreference.GenerateLog;
+			_workerThread = Thread.CurrentThread;
+			_log = false;
+			_found = new Dictionary<IDefinition, List<IAction>>();
+			IDefinitionCollection named = ObjectFactory.CreateDefinitionCollection();
+			for(int i = 0; i < definitions.Count; i++)
+			{
+				for(int j = 0; j < definitions[i].Actions.Count; j++)
+				{
+					if(Names(definitions[i].Actions[j], change))
+					{
+						named.Add(definitions[i]);
+						break;
+					}
+				}
+			}
+
+			if(change.Type == ChangeType.Process)
+			{
+				if(log)
+				{
+					Logger.WriteCheckProcess(change.Path);
+				}
+				SearchProcesses(named);
+			}
+			else if(change.Type == ChangeType.Registry)
+			{
+				if(log)
+				{
+					Logger.WriteCheckRegistry(change.Hive.ToString(), change.Path);
+				}
+				SearchRegistry(named);
+			}
+			else
+			{
+				if(log)
+				{
+					Logger.WriteCheckFileSystem(change.Path);
+				}
+				Dictionary<string, List<string>> index = new Dictionary<string, List<string>>();
+				index[StringHelper.ToLower(Path.GetFileName(change.Path))] = new List<string>(new string[] { change.Path });
+				SearchFileSystem(named, index);
+			}
+
+			IDefinitionCollection found = Collect(named);
+			if(found.IsEmpty)
+			{
+				return null;
+			}
+			if(log)
+			{
+				WriteFound(found[0]);
+			}
+			return found[0];
+		}
+
+		/// <summary>
+		/// Tells whether a definition's action names the changed item: a process by its file, a
+		/// registry value by its key and name, a whole key or folder by what lies in or under it, a
+		/// file by its name.
+		/// </summary>
+		private static bool Names(IAction action, ChangeArgs change)
+		{
+			IProcessAction process = action as IProcessAction;
+			IRegistryAction registry = action as IRegistryAction;
+			IFileSystemAction folder = action as IFileSystemAction;
+			if(process != null && change.Type == ChangeType.Process)
+			{
+				return StringHelper.IsEqual(ResolvePath(process.FileLocation), change.Path);
+			}
+			if(registry != null && change.Type == ChangeType.Registry && registry.Hive == change.Hive)
+			{
+				if(registry.Keys.IsEmpty)
+				{
+					return IsWithin(change.Path, registry.Path, '\\');
+				}
+				for(int i = 0; i < registry.Keys.Count; i++)
+				{
+					if(StringHelper.IsEqual(registry.Path, change.Path) && StringHelper.IsEqual(registry.Keys[i].Key, change.Key))
+					{
+						return true;
+					}
+				}
+			}
+			if(folder != null && change.Type == ChangeType.FileSystem)
+			{
+				if(folder.FileEntries.IsEmpty)
+				{
+					return IsWithin(change.Path, ResolvePath(folder.Path), Path.DirectorySeparatorChar);
+				}
+				for(int i = 0; i < folder.FileEntries.Count; i++)
+				{
+					if(StringHelper.IsEqual(folder.FileEntries[i].Name, Path.GetFileName(change.Path)))
+					{
+						return true;
+					}
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Tells whether a path is the given folder or key, or lies under it.
+		/// </summary>
+		private static bool IsWithin(string path, string parent, char separator)
+		{
+			return StringHelper.IsEqual(path, parent) || StringHelper.ToLower(path).StartsWith(StringHelper.ToLower(parent) + separator, StringComparison.Ordinal);
+		}
+
+		/// <summary>
+		/// Writes the monitor's lines for what a check found.
+		/// </summary>
+		private static void WriteFound(IDefinition definition)
+		{
+			for(int i = 0; i < definition.Actions.Count; i++)
+			{
+				IProcessAction process = definition.Actions[i] as IProcessAction;
+				IRegistryAction registry = definition.Actions[i] as IRegistryAction;
+				IFileSystemAction folder = definition.Actions[i] as IFileSystemAction;
+				if(process != null)
+				{
+					Logger.WriteFoundProcess(process.FileLocation);
+				}
+				else if(registry != null && registry.Keys.IsEmpty)
+				{
+					Logger.WriteFoundRegistry(registry.Hive.ToString(), registry.Path);
+				}
+				else if(registry != null)
+				{
+					for(int j = 0; j < registry.Keys.Count; j++)
+					{
+						Logger.WriteFoundRegistry(registry.Hive.ToString(), registry.Path, registry.Keys[j].Key);
+					}
+				}
+				else if(folder != null && folder.FileEntries.IsEmpty)
+				{
+					Logger.WriteFoundDirectory(folder.Path);
+				}
+				else if(folder != null)
+				{
+					for(int j = 0; j < folder.FileEntries.Count; j++)
+					{
+						Logger.WriteFoundFile(Path.Combine(folder.Path, folder.FileEntries[j].Name));
+					}
+				}
+			}
 		}
 
 		#endregion

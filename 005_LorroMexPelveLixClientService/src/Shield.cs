@@ -34,6 +34,7 @@ namespace LorroMex.PelveLix.Client.Service
 		private const string TITLE = "SpyShield™";
 
 		private readonly ArrayList _watchers = new ArrayList();
+		private readonly ScanEngine _scanEngine = new ScanEngine();
 		private IDefinitionCollection _definitions;
 		private Notifier _notifier;
 		/// <summary>
@@ -83,13 +84,13 @@ namespace LorroMex.PelveLix.Client.Service
 				{
 					_notifier.Dispose();
 				}
+				_scanEngine.Dispose();
 			}
 			base.Dispose(disposing);
 		}
 
 		/// <summary>
-		/// Reads the definitions and starts each watcher the settings list; one that cannot start
-		/// is left out.
+		/// Starts each watcher the settings list; one that cannot start is left out.
 		/// </summary>
 		private void StartWatching()
 		{
@@ -134,13 +135,18 @@ namespace LorroMex.PelveLix.Client.Service
 
 		/// <summary>
 		/// Checks a change against the definitions, on this window's thread, and shows what it finds
-		/// unless the user ignores that spyware or the popup shows it already.
+		/// unless the user ignores that spyware or the popup shows it already. The definitions are
+		/// read at the first change; the ignore list is asked at each find, as the user may change it.
 		/// </summary>
 		internal void WatcherChanged(object sender, ChangeArgs args)
 		{
 			try
 			{
-				IDefinition found = Check(args);
+				if(_definitions == null)
+				{
+					_definitions = DefinitionReader.Read(new Hashtable());
+				}
+				IDefinition found = _scanEngine.Check(_definitions, args);
 				if(found != null && !AppSetting.Instance.UserPreference.IgnoreList.Contains(found.Id)
 					&& (_found == null || _found.Id != found.Id))
 				{
@@ -151,11 +157,6 @@ namespace LorroMex.PelveLix.Client.Service
 			{
 				DebugLogger.WriteException(e);
 			}
-		}
-
-		private IDefinition Check(ChangeArgs args)
-		{
-			return null;
 		}
 
 		private void Alert(IDefinition found, ChangeArgs args)
