@@ -15,7 +15,11 @@ namespace LorroMex.PelveLix.Client.Service
 		[STAThread]
 		private static void Main()
 		{
-			Application.Run(new Shield());
+			// The window never shows, so the loop runs without a main form: under Mono the timers of
+			// a loop whose main form is hidden never fire.
+			Shield shield = new Shield();
+			shield.Start();
+			Application.Run();
 		}
 	}
 }

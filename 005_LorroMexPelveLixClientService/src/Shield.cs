@@ -58,17 +58,22 @@ namespace LorroMex.PelveLix.Client.Service
 		}
 
 		/// <summary>
-		/// Keeps the window hidden. The first call makes its handle, through which the watchers'
-		/// events reach this thread, and starts watching.
+		/// Makes the window's handle, through which the watchers' events reach this thread, without
+		/// showing it, and starts the watchers.
 		/// </summary>
-		protected override void SetVisibleCore(bool value)
+		internal void Start()
 		{
-			if(!IsHandleCreated)
-			{
-				CreateHandle();
-				StartWatching();
-			}
-			base.SetVisibleCore(false);
+			CreateHandle();
+			StartWatching();
+		}
+
+		/// <summary>
+		/// Ends the program's message loop when the window closes.
+		/// </summary>
+		protected override void OnClosed(EventArgs e)
+		{
+			base.OnClosed(e);
+			Application.ExitThread();
 		}
 
 		protected override void Dispose(bool disposing)
