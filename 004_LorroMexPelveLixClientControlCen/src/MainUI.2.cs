@@ -521,14 +521,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private void FormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			bool quitable = this.ShouldQuit();
-			// A cancelled close keeps the form open; otherwise the whole application exits, not
-			// only this form.
+			// A cancelled close keeps the form open; otherwise this main form closes, which ends
+			// the application.
 			e.Cancel = !quitable;
-
-			if (!e.Cancel)
-			{
-				Application.Exit();
-			}
 		}
 
 		/// <summary>
