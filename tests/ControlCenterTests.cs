@@ -34,7 +34,7 @@ namespace LorroMex.PelveLix.Client.Tests
             File.Copy(Path.Combine(app, "SWKCC.exe.config"), Path.Combine(app, "ControlCenterRunner.exe.config"));
         }
 
-        private static void Copy(string from, string to)
+        internal static void Copy(string from, string to)
         {
             Directory.CreateDirectory(to);
             foreach (string file in Directory.GetFiles(from))

@@ -166,4 +166,57 @@ namespace LorroMex.PelveLix.Client.Tests
             }
         }
     }
+
+    /// <summary>
+    /// spyserv_local.exe started as the Control Center starts it, in an installed application folder of its own.
+    /// </summary>
+    public class ProtectionProgramTests
+    {
+        [Fact]
+        public void ProgramWatchesWhatItsSettingsListAndChecksEachChange()
+        {
+            string root = AppFolder.NewScratch();
+            string app = Path.Combine(root, "app");
+            string watched = Directory.CreateDirectory(Path.Combine(root, "program files", "Tools")).FullName;
+            ControlCenterTests.Copy(AppFolder.Bin, app);
+            File.WriteAllBytes(Path.Combine(app, "setting.config"), Crypto.EncryptByte(System.Text.Encoding.UTF8.GetBytes(
+                "<configuration><engineSetting><logging enabled=\"true\" file=\"Engines.log\"/><watches>"
+                + "<fileSystem path=\"%ProgramFiles%\" includeChild=\"true\" checkAtStartup=\"false\"/></watches></engineSetting></configuration>")));
+            byte[] definitions = File.ReadAllBytes(Path.Combine(app, "Definitions.dat"));
+            if (Crypto.DecryptByte(definitions) == null)
+            {
+                File.WriteAllBytes(Path.Combine(app, "Definitions.dat"), Crypto.EncryptByte(definitions));
+            }
+            string log = Path.Combine(app, "Engines.log");
+            string preference = Path.Combine(app, "Preference.exe");
+            AppFolder.CompileProgram("class P { static void Main() { LorroMex.PelveLix.Client.Common.AppSetting.Instance.UserPreference.GenerateLog = true; } }",
+                preference, Path.Combine(app, "LorroMex.PelveLix.Client.Common.dll"));
+
+            ProcessStartInfo info = new ProcessStartInfo("mono") { UseShellExecute = false, WorkingDirectory = app };
+            info.EnvironmentVariables["HOME"] = Path.Combine(root, "home");
+            info.EnvironmentVariables["MONO_REGISTRY_PATH"] = Path.Combine(root, "hklm");
+            info.EnvironmentVariables["ProgramFiles"] = Path.Combine(root, "program files");
+            info.Arguments = "\"" + preference + "\"";
+            using (Process process = Process.Start(info))
+            {
+                Assert.True(process.WaitForExit(30000));
+            }
+            info.Arguments = "\"" + Path.Combine(app, "spyserv_local.exe") + "\"";
+            using (Process protection = Process.Start(info))
+            {
+                try
+                {
+                    Assert.True(AppFolder.WaitFor(() => File.Exists(log) && File.ReadAllText(log).Contains("Monitor Started"), 20000));
+                    File.WriteAllText(Path.Combine(watched, "klpro.exe"), "key logger");
+
+                    Assert.True(AppFolder.WaitFor(() => File.ReadAllText(log).Contains("***Found File: " + Path.Combine(watched, "klpro.exe") + "***"), 20000));
+                    Assert.False(protection.HasExited);
+                }
+                finally
+                {
+                    protection.Kill();
+                }
+            }
+        }
+    }
 }
