@@ -8,6 +8,8 @@ using Xunit;
 namespace LorroMex.PelveLix.Client.Tests
 {
     /// <summary>The XP controls as the Control Center uses them; they need the X display (xvfb-run).</summary>
+    // Mono's Windows Forms in the test host serves one thread at a time: these run with the other in-process forms.
+    [Collection("Environment")]
     public class XpControlsTests
     {
         private sealed class ClickableTree : XpTreeListView
