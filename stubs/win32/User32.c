@@ -10,6 +10,11 @@
  * maps, raises, moves or sizes that window through Xlib on a display connection of its own and never
  * sets the input focus; X errors during a call are ignored. Mono keeps its own record of what shows
  * and paints only that, so its form must still be made visible by the caller.
+ *
+ * FindWindow, GetDesktopWindow, GetWindow, GetWindowTextLength, GetWindowText, GetClassName and
+ * PostMessage, with which the uninstall looks for the product's windows by their Windows Forms class
+ * to close them, find no window: Mono's windows carry no Windows window class, so no window is found
+ * and no message is posted.
  */
 #include <stdio.h>
 #include <stdlib.h>
@@ -109,4 +114,48 @@ int SetWindowPos(void *hwnd, int insert_after, int x, int y, int cx, int cy, uns
 		XRaiseWindow(display, top);
 	end_call();
 	return 1;
+}
+
+void *FindWindow(const char *class_name, const char *window_text)
+{
+	(void)class_name; (void)window_text;
+	return NULL;
+}
+
+void *GetDesktopWindow(void)
+{
+	return NULL;
+}
+
+void *GetWindow(void *hwnd, int command)
+{
+	(void)hwnd; (void)command;
+	return NULL;
+}
+
+int GetWindowTextLength(void *hwnd)
+{
+	(void)hwnd;
+	return 0;
+}
+
+void GetWindowText(int hwnd, char *buffer, int size)
+{
+	(void)hwnd;
+	if (buffer != NULL && size > 0)
+		buffer[0] = '\0';
+}
+
+int GetClassName(void *hwnd, char *buffer, int size)
+{
+	(void)hwnd;
+	if (buffer != NULL && size > 0)
+		buffer[0] = '\0';
+	return 0;
+}
+
+int PostMessage(void *hwnd, int message, int w_param, int l_param)
+{
+	(void)hwnd; (void)message; (void)w_param; (void)l_param;
+	return 0;
 }
