@@ -4,6 +4,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
 
 namespace LorroMex.PelveLix.Client.Common
 {
@@ -67,7 +68,7 @@ namespace LorroMex.PelveLix.Client.Common
 						try
 						{
 							process.Kill();
-							ended &= process.WaitForExit(5000);
+							ended &= WaitForExit(process, 5000);
 						}
 						catch (InvalidOperationException)
 						{
@@ -81,6 +82,35 @@ namespace LorroMex.PelveLix.Client.Common
 				}
 			}
 			return ended;
+		}
+
+		/// <summary>
+		/// Waits for a process to end. Mono's WaitForExit answers false at once for a process it did not start, so on
+		/// Unix the process counts as ended once /proc no longer lists it or lists it as a zombie.
+		/// </summary>
+		private static bool WaitForExit(Process process, int milliseconds)
+		{
+			if (Environment.OSVersion.Platform != PlatformID.Unix)
+			{
+				return process.WaitForExit(milliseconds);
+			}
+			string stat = "/proc/" + process.Id + "/stat";
+			for (Stopwatch watch = Stopwatch.StartNew(); watch.ElapsedMilliseconds < milliseconds; Thread.Sleep(50))
+			{
+				try
+				{
+					string text = File.ReadAllText(stat);
+					if (text[text.LastIndexOf(')') + 2] == 'Z')
+					{
+						return true;
+					}
+				}
+				catch (IOException)
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		/// <summary>The file a process runs and, under Mono, the full paths on its command line.</summary>
