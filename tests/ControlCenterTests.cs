@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace LorroMex.PelveLix.Client.Tests
@@ -9,12 +10,21 @@ namespace LorroMex.PelveLix.Client.Tests
     /// Installs a copy of bin/ as a new user would, with a registry, Windows folders and browser of its own, and works
     /// the Control Center in it through ControlCenterRunner (tests/programs) under the test's X display.
     /// </summary>
-    public class ControlCenterTests
+    public class ControlCenterTests : IDisposable
     {
         private const string Past = "click:optHomeRemind";
+        private const string ScanDone = "wait:cmdScanResultCleanAll=Clean &All";
+        // The result tree's rows for the planted spyware (see Plant).
+        private const string AdPopper = "AdPopper {Directory: ~/program files/common files/AdPopper; Directory: ~/windows {File: adpopper.exe}}";
+        private const string Others = @"DialUp Express {Directory: ~/windows/system32 {File: dialexp.exe}; Registry: HKEY_LOCAL_MACHINE\SOFTWARE\DialUp Express}"
+            + @" | KeyLogPro {Directory: ~/windows/system32 {File: klhook.dll; File: klpro.exe}; Process: ~/windows/system32/klpro.exe;"
+            + @" Registry: HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows\CurrentVersion\Run {KeyLogPro: klpro.exe}}"
+            + @" | SearchPal {Directory: ~/program files/SearchPal; Registry: HKEY_CURRENT_USER\Software\Microsoft\Internet Explorer\Main"
+            + @" {Start Page: http://searchpal.example/}; Registry: HKEY_CURRENT_USER\Software\SearchPal}";
 
         private readonly string root = AppFolder.NewScratch();
         private readonly string app;
+        private Process spyware;
 
         public ControlCenterTests()
         {
@@ -29,9 +39,41 @@ namespace LorroMex.PelveLix.Client.Tests
             Process.Start("chmod", "+x \"" + Path.Combine(root, "path", "xdg-open") + "\"").WaitForExit();
             Assert.Equal(0, Run("Install.exe", "install").Item2);
             AppFolder.CompileProgram(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "programs", "ControlCenterRunner.cs")),
-                Path.Combine(app, "ControlCenterRunner.exe"), "System.dll", "System.Windows.Forms.dll", Path.Combine(app, "LorroMex.PelveLix.Client.Common.dll"));
+                Path.Combine(app, "ControlCenterRunner.exe"), "System.dll", "System.Windows.Forms.dll", Path.Combine(app, "LorroMex.PelveLix.Client.Common.dll"),
+                Path.Combine(app, "XpControls.dll"));
             // The runner reads the settings of the program it starts, such as the definitions' database provider.
             File.Copy(Path.Combine(app, "SWKCC.exe.config"), Path.Combine(app, "ControlCenterRunner.exe.config"));
+        }
+
+        public void Dispose()
+        {
+            if (spyware != null && !spyware.HasExited)
+            {
+                spyware.Kill();
+            }
+        }
+
+        /// <summary>
+        /// Plants the made-up spyware of Definitions.sql in the test's Windows folders, KeyLogPro's program running;
+        /// returns the runner's steps that plant their registry values.
+        /// </summary>
+        private string[] Plant()
+        {
+            foreach (string file in new[] { "windows/system32/klhook.dll", "windows/system32/dialexp.exe", "windows/adpopper.exe",
+                "program files/SearchPal/sp.dll", "program files/common files/AdPopper/adpop.exe" })
+            {
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(root, file)));
+                File.WriteAllText(Path.Combine(root, file), file);
+            }
+            string program = Path.Combine(root, "windows", "system32", "klpro.exe");
+            AppFolder.CompileProgram("class P { static void Main() { System.Threading.Thread.Sleep(60000); } }", program);
+            spyware = Process.Start(new ProcessStartInfo("mono", "\"" + program + "\"") { UseShellExecute = false });
+            Assert.True(AppFolder.WaitFor(() => File.ReadAllText("/proc/" + spyware.Id + "/cmdline").Contains(program), 10000));
+            return new[]
+            {
+                @"reg:LocalMachine\SOFTWARE\Microsoft\Windows\CurrentVersion\Run=KeyLogPro=klpro.exe", @"reg:CurrentUser\Software\SearchPal=Home=1",
+                @"reg:CurrentUser\Software\Microsoft\Internet Explorer\Main=Start Page=http://searchpal.example/", @"reg:LocalMachine\SOFTWARE\DialUp Express=Number=555",
+            };
         }
 
         private static void Copy(string from, string to)
@@ -73,11 +115,20 @@ namespace LorroMex.PelveLix.Client.Tests
             }
         }
 
+        /// <summary>Works the Control Center through the runner; returns its lines, the test's folder written as "~".</summary>
         private string[] Steps(params string[] steps)
         {
             Tuple<string, int> result = Run("ControlCenterRunner.exe", "\"" + string.Join("\" \"", steps) + "\"");
             Assert.True(result.Item2 == 0, result.Item1);
-            return result.Item1.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            return result.Item1.Replace(root, "~").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+        }
+
+        private static string[] Concat(string[] first, params string[] second)
+        {
+            string[] all = new string[first.Length + second.Length];
+            first.CopyTo(all, 0);
+            second.CopyTo(all, first.Length);
+            return all;
         }
 
         [Fact]
@@ -187,6 +238,92 @@ namespace LorroMex.PelveLix.Client.Tests
 
             Assert.Equal(0, result.Item2);
             Assert.Equal(autoStart, AppFolder.WaitFor(() => File.Exists(marker), autoStart ? 15000 : 3000));
+        }
+        [Fact]
+        public void ScanListsThePlantedSpywareAndAnIgnoredOneIsLeftOutOfTheNextScan()
+        {
+            string[] lines = Steps(Concat(Plant(), "start", Past, "click:cmdNext", "click:taskScan", "click:cmdScanMethodStart", ScanDone,
+                "print:lvwScanResultList", "answer:Yes", "click:cmdScanResultIgnore", "print:lvwScanResultList", "click:taskScan",
+                "click:optScanMethodShallow", "click:cmdScanMethodStart", ScanDone, "print:lvwScanResultList", "click:taskSetting", "print:lstIgnore",
+                "click:taskQuit"));
+
+            Assert.Equal(new[]
+            {
+                "lvwScanResultList=" + AdPopper + " | " + Others,
+                "dialog MessageBoxForm [Ignore Selected?] Yes",
+                "lvwScanResultList=" + Others,
+                // The smart scan
+                "lvwScanResultList=" + Others,
+                "lstIgnore=AdPopper",
+                "ended",
+            }, lines);
+        }
+
+        [Fact]
+        public void CleanQuarantinesWhatItRemovesRestorePutsItBackAndDeleteEmptiesTheList()
+        {
+            string[] lines = Steps(Concat(Plant(), "start", Past, "click:cmdNext", "click:taskScan", "click:cmdScanMethodStart", ScanDone,
+                "answer:Yes", "click:cmdScanResultClean", ScanDone, "print:lvwScanResultList", "answer:Yes", "click:cmdScanResultCleanAll",
+                "wait:lblScanResultText=No more spyware left to clean.", "click:taskQuarantine", "print:lvwBackupList", "answer:Yes",
+                "click:cmdBackupRestore", "wait:cmdBackupDeleteAll=Delete &All", "print:lvwBackupList", "select:lvwBackupList=0", "answer:Yes",
+                "click:cmdBackupDelete", "print:lblBackupText", "print:lvwBackupList", "click:taskQuit"));
+
+            Assert.Equal(new[]
+            {
+                "dialog MessageBoxForm [Clean Selected?] Yes",
+                "lvwScanResultList=" + Others,
+                "dialog MessageBoxForm [Clean All?] Yes",
+                "lvwBackupList=2 item(s)",
+                "dialog MessageBoxForm [Restore Selected?] Yes",
+                "lvwBackupList=1 item(s)",
+                "dialog MessageBoxForm [Delete Selected?] Yes",
+                "lblBackupText=Quarantine list is empty.",
+                "lvwBackupList=0 item(s)",
+                "ended",
+            }, lines);
+            Assert.True(spyware.HasExited);
+            Assert.True(File.Exists(Path.Combine(root, "windows", "adpopper.exe")));
+            Assert.True(File.Exists(Path.Combine(root, "program files", "common files", "AdPopper", "adpop.exe")));
+            Assert.False(File.Exists(Path.Combine(root, "windows", "system32", "dialexp.exe")));
+            Assert.False(Directory.Exists(Path.Combine(root, "program files", "SearchPal")));
+            Assert.Empty(Directory.GetFiles(Path.Combine(app, "Quarantine")));
+        }
+
+        [Fact]
+        public void ScanHistoryShowsAReportAndDeleteAndDeleteAllEmptyIt()
+        {
+            string[] lines = Steps("start", Past, "click:cmdNext", "click:taskScan", "click:cmdScanMethodStart", "wait:lblScanResultText=Did not find any spyware.",
+                "click:taskScan", "click:cmdScanMethodStart", "wait:lblScanResultText=Did not find any spyware.", "click:taskReport", "print:lvwReport",
+                "click:cmdReportView", "print:Text", "print:txtReport", "close", "answer:Yes", "click:cmdReportDelete", "print:lvwReport", "answer:Yes",
+                "click:cmdReportDeleteAll", "print:lblReportScan", "print:lvwReport", "click:taskQuit");
+
+            Assert.Equal("lvwReport=2 item(s)", lines[0]);
+            Assert.Matches(@"^Text=Scan Report - Scan\d{17}\.txt$", lines[1]);
+            Assert.Equal(new[] { "txtReport=Scan Report", "Scan Type: Full" }, new[] { lines[2], lines[3] });
+            Assert.Equal(new[]
+            {
+                "Spyware Found: 0", "dialog MessageBoxForm [Delete Selected?] Yes", "lvwReport=1 item(s)", "dialog MessageBoxForm [Delete All?] Yes",
+                "lblReportScan=Scan history is empty.", "lvwReport=0 item(s)", "ended",
+            }, lines.Skip(8));
+            Assert.Empty(Directory.GetFiles(Path.Combine(app, "Reports")));
+        }
+
+        [Fact]
+        public void CleanAfterTheTrialHasExpiredOffersTheLicenseBoxInstead()
+        {
+            File.WriteAllText(Path.Combine(root, "windows", "system32", "dialexp.exe"), "dialer");
+
+            string[] lines = Steps("expire", "start", "print:lblHomeRemaining", Past, "click:cmdNext", "click:taskScan", "click:cmdScanMethodStart", ScanDone,
+                "answer:No", "click:cmdScanResultClean", "answer:Yes", "click:cmdScanResultCleanAll", "print:lblHomeRemaining", Past, "click:cmdNext",
+                "print:lvwScanResultList", "click:taskQuit");
+
+            const string Expired = "lblHomeRemaining=Your trial period has expired. you must activate SpywareKill™ before you can continue to use all functionalities.";
+            Assert.Equal(new[]
+            {
+                Expired, "dialog MessageBoxForm [Trial Expired] No", "dialog MessageBoxForm [Trial Expired] Yes", Expired,
+                @"lvwScanResultList=DialUp Express {Directory: ~/windows/system32 {File: dialexp.exe}}", "ended",
+            }, lines);
+            Assert.True(File.Exists(Path.Combine(root, "windows", "system32", "dialexp.exe")));
         }
     }
 }

@@ -582,6 +582,8 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 				this.lblScanningObject.Text = "Initializing";
 				this.lblScanningProcessCount.Text = this.lblScanningRegistryCount.Text = this.lblScanningDirectoryCount.Text = this.lblScanningFileCount.Text = "0";
 				this.cmdScanningPauseResume.Text = "Pa&use";
+				// A new scan plays its first activity's animation even when a cancelled scan stopped there.
+				this.aniScanning.Tag = null;
 				this.CancelButton = this.cmdScanningCancel;
 				this.HideAllPanelExceptThis(this.pnlScanning);
 

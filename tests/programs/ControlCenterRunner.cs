@@ -1,15 +1,20 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.Reflection;
 using System.Windows.Forms;
+using Microsoft.Win32;
 using LorroMex.PelveLix.Client.Common;
+using LorroMex.PelveLix.Client.XpControls;
 
 /// <summary>
 /// Starts the Control Center (SWKCC.exe beside this program) through its own Main and works it as a user would, one
 /// step per timer tick; each step and each dialog prints a line. Steps before "start" run first:
-/// "pref:Name=value" (a UserPreference), "ignore:id=name". After it: "click:field" (a control, toolbar button or menu
-/// item of the front form; a disabled one prints so), "type:field=text", "check:field=item" (a checked list's item), "print:field" ("print:Text" for the
-/// form's title), "answer:Yes"
+/// "pref:Name=value" (a UserPreference), "ignore:id=name", "reg:Hive\path=name=value" (a registry value), "expire" (trial
+/// times that ended three days ago). After it: "click:field" (a control, toolbar button or menu
+/// item of the front form; a disabled one prints so), "type:field=text", "check:field=item" (a checked list's item),
+/// "select:field=index" (a list's item), "close" (the front form), "print:field" ("print:Text" for the form's title), "wait:field=text" (until
+/// print would give that text), "answer:Yes"
 /// (for the next message box; OK, else No, otherwise). Other windows are printed and closed.
 /// </summary>
 public static class ControlCenterRunner
@@ -17,6 +22,7 @@ public static class ControlCenterRunner
 	private static readonly Queue Answers = new Queue();
 	private static string[] _steps;
 	private static int _next;
+	private static int _waits;
 
 	[STAThread]
 	public static void Main(string[] args)
@@ -30,6 +36,20 @@ public static class ControlCenterRunner
 			{
 				PropertyInfo property = typeof(UserPreference).GetProperty(pair[0]);
 				property.SetValue(preference, Convert.ChangeType(pair[1], property.PropertyType), null);
+			}
+			else if (args[_next].StartsWith("reg:"))
+			{
+				string hive = pair[0].Substring(0, pair[0].IndexOf('\\'));
+				using (RegistryKey key = RegistryKey.OpenBaseKey((RegistryHive)Enum.Parse(typeof(RegistryHive), hive), RegistryView.Default).CreateSubKey(pair[0].Substring(hive.Length + 1)))
+				{
+					key.SetValue(pair[1], pair[2]);
+				}
+			}
+			else if (args[_next] == "expire")
+			{
+				DateTime now = DateTime.Now;
+				Assembly.LoadFrom(AppDomain.CurrentDomain.BaseDirectory + "LorroMex.PelveLix.Client.Engines.dll").GetType("LorroMex.PelveLix.Client.Engines.TimeBomb")
+					.GetMethod("WriteTimer", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { now.AddDays(-10), now.AddDays(-3), now.AddDays(-3) });
 			}
 			else
 			{
@@ -60,7 +80,7 @@ public static class ControlCenterRunner
 		foreach (Form form in Application.OpenForms)
 		{
 			string type = form.GetType().Name;
-			if (!form.Visible || type == "MainUI" || type == "LicenseBox")
+			if (!form.Visible || type == "MainUI" || type == "LicenseBox" || type == "ReportViewer")
 			{
 				continue;
 			}
@@ -117,14 +137,36 @@ public static class ControlCenterRunner
 				front = form;
 			}
 		}
+		if (step == "close")
+		{
+			front.Close();
+			return;
+		}
 		object target = pair[0] == "Text" ? front : front.GetType().GetField(pair[0], BindingFlags.NonPublic | BindingFlags.Instance).GetValue(front);
 		if (step.StartsWith("click:"))
 		{
-			Click(target);
+			// After this tick, as a timer does not tick again while its own tick waits on a dialog the click opens.
+			front.BeginInvoke(new EventHandler(delegate { Click(target); }));
 		}
 		else if (step.StartsWith("type:"))
 		{
 			((Control)target).Text = pair[1];
+		}
+		else if (step.StartsWith("wait:"))
+		{
+			if (Describe(front, target) != pair[1])
+			{
+				_next--;
+				if (++_waits > 150)
+				{
+					Console.WriteLine("timeout " + step);
+					Environment.Exit(2);
+				}
+			}
+		}
+		else if (step.StartsWith("select:"))
+		{
+			((ListView)target).Items[int.Parse(pair[1], CultureInfo.InvariantCulture)].Selected = true;
 		}
 		else if (step.StartsWith("check:"))
 		{
@@ -172,6 +214,14 @@ public static class ControlCenterRunner
 			}
 			return string.Join("|", (string[])items.ToArray(typeof(string)));
 		}
+		if (target is XpTreeListView)
+		{
+			return Describe(((XpTreeListView)target).Nodes);
+		}
+		if (target is ListView)
+		{
+			return ((ListView)target).Items.Count + " item(s)";
+		}
 		if (target is Form)
 		{
 			return ((Form)target).Text;
@@ -184,5 +234,16 @@ public static class ControlCenterRunner
 		}
 		text = control.Enabled ? text : "(disabled) " + text;
 		return control.Visible ? text : "(hidden) " + text;
+	}
+
+	/// <summary>The nodes' text and, in braces, their children: "AdPopper {Process: ...; Directory: ... {File: ...}} | ...".</summary>
+	private static string Describe(XpTreeListNodeCollection nodes)
+	{
+		ArrayList texts = new ArrayList();
+		foreach (XpTreeListNode node in nodes)
+		{
+			texts.Add(node.Text + (node.Nodes.Count > 0 ? " {" + Describe(node.Nodes).Replace(" | ", "; ") + "}" : ""));
+		}
+		return string.Join(" | ", (string[])texts.ToArray(typeof(string)));
 	}
 }
