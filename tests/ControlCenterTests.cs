@@ -106,6 +106,7 @@ namespace LorroMex.PelveLix.Client.Tests
             info.EnvironmentVariables["CommonProgramFiles"] = Path.Combine(root, "program files", "common files");
             info.EnvironmentVariables["SystemDrive"] = root;
             info.EnvironmentVariables["TEMP"] = Path.Combine(root, "temp");
+            info.EnvironmentVariables["SWK_POWER_LOG"] = Path.Combine(root, "power.log");
             info.EnvironmentVariables["PATH"] = Path.Combine(root, "path") + ":" + Environment.GetEnvironmentVariable("PATH");
             using (Process process = Process.Start(info))
             {
@@ -287,6 +288,20 @@ namespace LorroMex.PelveLix.Client.Tests
             Assert.False(File.Exists(Path.Combine(root, "windows", "system32", "dialexp.exe")));
             Assert.False(Directory.Exists(Path.Combine(root, "program files", "SearchPal")));
             Assert.Empty(Directory.GetFiles(Path.Combine(app, "Quarantine")));
+        }
+
+        [Fact]
+        public void CleanThatOnlyARestartCanFinishOffersTheRestart()
+        {
+            // SearchPal's folder holds a file that cannot be read, as one in use: the folder stays behind.
+            Directory.CreateDirectory(Path.Combine(root, "program files", "SearchPal"));
+            Process.Start("ln", "-s /nonexistent \"" + Path.Combine(root, "program files", "SearchPal", "busy.dll") + "\"").WaitForExit();
+
+            string[] lines = Steps("start", Past, "click:cmdNext", "click:taskScan", "click:cmdScanMethodStart", ScanDone, "answer:Yes", "answer:Yes",
+                "click:cmdScanResultCleanAll");
+
+            Assert.Equal(new[] { "dialog MessageBoxForm [Clean All?] Yes", "dialog MessageBoxForm [Reboot Machine?] Yes", "ended" }, lines);
+            Assert.Equal("ExitWindowsEx 2", File.ReadAllText(Path.Combine(root, "power.log")).Trim());
         }
 
         [Fact]
