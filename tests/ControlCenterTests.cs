@@ -268,7 +268,7 @@ namespace LorroMex.PelveLix.Client.Tests
             string[] lines;
             using (new ProductServiceStandIn(packages, port))
             {
-                lines = Steps("start", Past, "click:cmdNext", "click:taskUpdate", "click:cmdUpdateCheck", "wait:lvwUpdateUpdate", "print:lvwUpdateUpdate",
+                lines = Steps("start", Past, "click:cmdNext", "click:taskUpdate", "click:cmdUpdateCheck", "wait:lvwUpdateUpdate", "rows:lvwUpdateUpdate",
                     "answer:Yes", "click:cmdUpdateDownload");
             }
 

@@ -13,7 +13,7 @@ using LorroMex.PelveLix.Client.XpControls;
 /// "pref:Name=value" (a UserPreference), "ignore:id=name", "reg:Hive\path=name=value" (a registry value), "expire" (trial
 /// times that ended three days ago). After it: "click:field" (a control, toolbar button or menu
 /// item of the front form; a disabled one prints so), "type:field=text", "check:field=item" (a checked list's item),
-/// "select:field=index" (a list's item), "close" (the front form), "print:field" ("print:Text" for the form's title), "wait:field" (until the control shows enabled, at most 40 s), "wait:field=text" (until
+/// "select:field=index" (a list's item), "close" (the front form), "print:field" ("print:Text" for the form's title), "rows:field" (a list's rows), "wait:field" (until the control shows enabled, at most 40 s), "wait:field=text" (until
 /// print would give that text), "answer:Yes"
 /// (for the next message box; OK, else No, otherwise). Other windows are printed and closed.
 /// </summary>
@@ -183,6 +183,15 @@ public static class ControlCenterRunner
 				list.SetItemChecked(i, list.Items[i].ToString() == pair[1]);
 			}
 		}
+		else if (step.StartsWith("rows:"))
+		{
+			ArrayList rows = new ArrayList();
+			foreach (ListViewItem item in ((ListView)target).Items)
+			{
+				rows.Add(item.SubItems[0].Text + " " + item.SubItems[1].Text);
+			}
+			Console.WriteLine(pair[0] + "=" + string.Join("|", (string[])rows.ToArray(typeof(string))));
+		}
 		else
 		{
 			Console.WriteLine(pair[0] + "=" + Describe(front, target));
@@ -232,15 +241,6 @@ public static class ControlCenterRunner
 		if (target is Form)
 		{
 			return ((Form)target).Text;
-		}
-		if (target is ListView)
-		{
-			ArrayList rows = new ArrayList();
-			foreach (ListViewItem item in ((ListView)target).Items)
-			{
-				rows.Add(item.SubItems[0].Text + " " + item.SubItems[1].Text);
-			}
-			return string.Join("|", (string[])rows.ToArray(typeof(string)));
 		}
 		Control control = (Control)target;
 		string text = control.Text;
