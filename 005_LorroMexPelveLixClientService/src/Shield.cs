@@ -99,17 +99,8 @@ namespace LorroMex.PelveLix.Client.Service
 		/// </summary>
 		private void StartWatching()
 		{
-			if(AppSetting.Instance.UserPreference.GenerateLog)
-			{
-				Logger.StartMonitor();
-			}
 			Setting setting = Setting.Instance;
-			if(setting == null)
-			{
-				return;
-			}
-
-			foreach(object item in setting.WatchSettings)
+			foreach(object item in (setting == null) ? new ArrayList() : setting.WatchSettings)
 			{
 				try
 				{
@@ -122,6 +113,12 @@ namespace LorroMex.PelveLix.Client.Service
 				{
 					DebugLogger.WriteException(e);
 				}
+			}
+
+			// Logged once the watchers run, so a change after this line is seen.
+			if(AppSetting.Instance.UserPreference.GenerateLog)
+			{
+				Logger.StartMonitor();
 			}
 		}
 
