@@ -1,6 +1,4 @@
 using System;
-using System.Collections;
-using System.Diagnostics;
 using System.Drawing;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -82,7 +80,8 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		/// </summary>
 		public static bool IsServiceRunning()
 		{
-			return FindService().Length > 0;
+			ProcessHelper.TakeSnapshot();
+			return ProcessHelper.IsRunning(ServicePath);
 		}
 
 		/// <summary>
@@ -90,17 +89,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		/// </summary>
 		public static void KillService()
 		{
-			foreach (Process process in FindService())
+			if (!ProcessHelper.EndProcess(ServicePath))
 			{
-				try
-				{
-					process.Kill();
-					process.WaitForExit(10000);
-				}
-				catch (Exception ex)
-				{
-					DebugLogger.WriteException(ex);
-				}
+				DebugLogger.WriteWarning("SpyShield did not end.");
 			}
 		}
 
@@ -172,37 +163,6 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private static void Execute(string file, string parameters)
 		{
 			SafeNativeMethods.ShellExecute(IntPtr.Zero, null, file, parameters, AppSetting.ApplicationPath, SafeNativeMethods.SW_SHOWNORMAL);
-		}
-
-		/// <summary>
-		/// Returns the running SpyShield processes. Under Mono a program runs as an argument of the
-		/// runtime, so a process's command line is read where the system gives it.
-		/// </summary>
-		private static Process[] FindService()
-		{
-			ArrayList found = new ArrayList();
-			foreach (Process process in Process.GetProcesses())
-			{
-				try
-				{
-					string commandLine = "/proc/" + process.Id + "/cmdline";
-					string[] names = File.Exists(commandLine) ? File.ReadAllText(commandLine).Split('\0') : new string[] { process.MainModule.FileName };
-					foreach (string name in names)
-					{
-						if (StringHelper.IsEqual(name, ServicePath))
-						{
-							found.Add(process);
-							break;
-						}
-					}
-				}
-				catch
-				{
-					// The process ended meanwhile or may not be read.
-				}
-			}
-
-			return (Process[])found.ToArray(typeof(Process));
 		}
 	}
 }
