@@ -182,11 +182,7 @@ namespace LorroMex.PelveLix.Client.Tests
             File.WriteAllBytes(Path.Combine(app, "setting.config"), Crypto.EncryptByte(System.Text.Encoding.UTF8.GetBytes(
                 "<configuration><engineSetting><logging enabled=\"true\" file=\"Engines.log\"/><watches>"
                 + "<fileSystem path=\"%ProgramFiles%\" includeChild=\"true\" checkAtStartup=\"false\"/></watches></engineSetting></configuration>")));
-            byte[] definitions = File.ReadAllBytes(Path.Combine(app, "Definitions.dat"));
-            if (Crypto.DecryptByte(definitions) == null)
-            {
-                File.WriteAllBytes(Path.Combine(app, "Definitions.dat"), Crypto.EncryptByte(definitions));
-            }
+            TestEnvironment.EncryptDefinitions(app);
             string log = Path.Combine(app, "Engines.log");
             string preference = Path.Combine(app, "Preference.exe");
             AppFolder.CompileProgram("class P { static void Main() { LorroMex.PelveLix.Client.Common.AppSetting.Instance.UserPreference.GenerateLog = true; } }",

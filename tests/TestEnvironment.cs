@@ -29,8 +29,14 @@ namespace LorroMex.PelveLix.Client.Tests
             Environment.SetEnvironmentVariable("SystemDrive", Root);
             Environment.SetEnvironmentVariable("TEMP", Path.Combine(Root, "Temp"));
 
-            // The tests run on an installed application folder: the install encrypts Definitions.dat in place.
-            string definitions = Path.Combine(LorroMex.PelveLix.Client.Common.AppSetting.ApplicationPath, "Definitions.dat");
+            // The tests run on an installed application folder.
+            EncryptDefinitions(LorroMex.PelveLix.Client.Common.AppSetting.ApplicationPath);
+        }
+
+        /// <summary>Encrypts an application folder's Definitions.dat in place, as the install does, unless it already is.</summary>
+        internal static void EncryptDefinitions(string folder)
+        {
+            string definitions = Path.Combine(folder, "Definitions.dat");
             byte[] data = File.ReadAllBytes(definitions);
             if (LorroMex.PelveLix.Client.Common.Crypto.DecryptByte(data) == null)
             {
