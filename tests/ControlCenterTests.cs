@@ -9,7 +9,7 @@ using Xunit;
 namespace LorroMex.PelveLix.Client.Tests
 {
     /// <summary>
-    /// Installs a copy of bin/ as a new user would, with a registry, Windows folders and browser of its own, and works
+    /// Installs a copy of bin/ as a new user would, into a folder whose path has capitals, with a registry, Windows folders and browser of its own, and works
     /// the Control Center in it through ControlCenterRunner (tests/programs) under the test's X display.
     /// </summary>
     public class ControlCenterTests : IDisposable
@@ -31,7 +31,7 @@ namespace LorroMex.PelveLix.Client.Tests
 
         public ControlCenterTests()
         {
-            app = Path.Combine(root, "app");
+            app = Path.Combine(root, "App");
             Copy(AppFolder.Bin, app);
             foreach (string folder in new[] { "windows/system32", "program files/common files", "temp", "home", "hklm", "path" })
             {
@@ -163,6 +163,8 @@ namespace LorroMex.PelveLix.Client.Tests
                 "lblHomeRunDefinition=Click here to download the latest definition.",
                 "ended",
             }, lines);
+            Assert.Equal(0, Run("Install.exe", "uninstall").Item2);
+            Assert.False(Directory.Exists(app));
         }
 
         [Fact]
@@ -286,10 +288,14 @@ namespace LorroMex.PelveLix.Client.Tests
             using (new ProductServiceStandIn(root, port))
             {
                 lines = Steps("start", "click:optHomeKey", "click:cmdNext", "type:txtKey1=0A1B2C3D", "type:txtKey2=1111", "type:txtKey3=2222", "type:txtKey4=3333",
-                    "type:txtKey5=444455556666", "answer:Yes", "click:cmdSave", "answer:No", "wait:cmdNext", Past, "click:cmdNext", "print:Text", "click:taskQuit");
+                    "type:txtKey5=444455556666", "answer:Yes", "click:cmdSave", "answer:No", "wait:cmdNext", Past, "click:cmdNext", "print:Text",
+                    "print:lblHomeDefinitionInfo", "click:taskQuit");
             }
 
-            Assert.Equal(new[] { "dialog MessageBoxForm [Activate?] Yes", "dialog MessageBoxForm [Change Key?] No", "Text=SpywareKill™ - Trial", "ended" }, lines);
+            Assert.Equal(new[] { "dialog MessageBoxForm [Activate?] Yes", "dialog MessageBoxForm [Change Key?] No", "Text=SpywareKill™ - Trial" }, lines.Take(3));
+            // The definitions stay readable after the service's refusal.
+            Assert.Matches(@"^lblHomeDefinitionInfo=Version \d+(\.\d+)+, released on ", lines[3]);
+            Assert.Equal("ended", lines[4]);
         }
 
         [Fact]
@@ -354,6 +360,25 @@ namespace LorroMex.PelveLix.Client.Tests
 
             Assert.Equal(new[] { "dialog MessageBoxForm [Clean All?] Yes", "dialog MessageBoxForm [Reboot Machine?] Yes", "ended" }, lines);
             Assert.Equal("ExitWindowsEx 2", File.ReadAllText(Path.Combine(root, "power.log")).Trim());
+        }
+
+        [Fact]
+        public void ScanAndCleanWriteTheLogOnlyWhenTheUserAsksForIt()
+        {
+            string[] scanAndClean = { "start", Past, "click:cmdNext", "click:taskScan", "click:cmdScanMethodStart", ScanDone, "answer:Yes", "click:cmdScanResultCleanAll",
+                "wait:lblScanResultText=No more spyware left to clean." };
+            string dialer = Path.Combine(root, "windows", "system32", "dialexp.exe");
+            string log = Path.Combine(app, "Engines.log");
+            File.WriteAllText(dialer, "dialer");
+            Steps(Concat(scanAndClean, "click:taskSetting", "click:chkGeneralLog", "click:cmdSettingSave", "click:taskQuit"));
+            Assert.False(File.Exists(log));
+
+            File.WriteAllText(dialer, "dialer");
+            Steps(Concat(scanAndClean, "click:taskQuit"));
+
+            string text = File.ReadAllText(log);
+            Assert.Contains("Scan Started", text);
+            Assert.Contains("Clean Started", text);
         }
 
         [Fact]

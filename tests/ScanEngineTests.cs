@@ -21,6 +21,7 @@ namespace LorroMex.PelveLix.Client.Tests
     public class ScanEngineTests : IDisposable
     {
         private const string RunKey = @"SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+        private const string WallpaperKey = @"Software\Microsoft\Internet Explorer\Desktop\General";
 
         private readonly List<Process> running = new List<Process>();
         private readonly Dictionary<string, List<int>> counts = new Dictionary<string, List<int>>();
@@ -59,6 +60,7 @@ namespace LorroMex.PelveLix.Client.Tests
                 }
             }
             Registry.CurrentUser.DeleteSubKeyTree(@"Software\SearchPal", false);
+            Registry.CurrentUser.DeleteSubKeyTree(WallpaperKey, false);
             using (RegistryKey run = Registry.LocalMachine.CreateSubKey(RunKey))
             {
                 run.DeleteValue("KeyLogPro", false);
@@ -172,7 +174,7 @@ namespace LorroMex.PelveLix.Client.Tests
 
             List<string> expected = new List<string>
             {
-                "SurfSideKick: custom LorroMex.PelveLix.Client.CustomActions.SurfSideKick, folder " + surfSideKick,
+                "SurfSideKick: folder " + surfSideKick + ", custom LorroMex.PelveLix.Client.CustomActions.SurfSideKick",
                 "KeyLogPro: process " + klpro + ", registry LocalMachine\\" + RunKey + " [KeyLogPro=C:\\WINDOWS\\system32\\KLPRO.EXE /hide], folder " + TestEnvironment.SystemDirectory + " klpro.exe",
                 "SearchPal: registry CurrentUser\\Software\\SearchPal, folder " + searchPal,
             };
@@ -191,6 +193,32 @@ namespace LorroMex.PelveLix.Client.Tests
             Assert.Contains("Spyware Found: " + found.Count, text);
             Assert.Contains("Process: " + klpro, text);
             Assert.DoesNotContain("AdPopper", text);
+        }
+
+        [Fact]
+        public void CleanOfAFoundCustomActionRemovesWhatItsScanFoundBeforeItsOwnRemedy()
+        {
+            InstallDefinitions();
+            string page = Path.Combine(Directory.CreateDirectory(Path.Combine(TestEnvironment.Windows, "web")).FullName, "wppp.html");
+            File.WriteAllText(page, "page");
+            using (RegistryKey key = Registry.CurrentUser.CreateSubKey(WallpaperKey))
+            {
+                key.SetValue("wallpaper", @"%windir%\web\wppp.html");
+                key.SetValue("BackupWallpaper", "old.bmp");
+            }
+            ICleanEngine cleaner = ObjectFactory.CreateCleanEngine();
+            ManualResetEvent completed = new ManualResetEvent(false);
+            cleaner.CleanCompleted += delegate { completed.Set(); };
+
+            cleaner.Init(Scan(ScanType.Smart));
+            cleaner.Start();
+
+            Assert.True(completed.WaitOne(30000));
+            Assert.False(File.Exists(page));
+            using (RegistryKey key = Registry.CurrentUser.OpenSubKey(WallpaperKey))
+            {
+                Assert.Equal("old.bmp", key.GetValue("wallpaper"));
+            }
         }
 
         [Fact]

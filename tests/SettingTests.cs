@@ -27,7 +27,7 @@ namespace LorroMex.PelveLix.Client.Tests
             Setting setting = Read(File.ReadAllText(shipped));
 
             Assert.Equal("http://127.0.0.1:8731/services/ProductService.asmx", setting.ServiceUrl);
-            Assert.False(setting.LogSetting.Enabled);
+            Assert.True(setting.LogSetting.Enabled);
             Assert.Equal(4, setting.WatchSettings.Count);
             RegistryWatcherSetting registry = Assert.IsType<RegistryWatcherSetting>(setting.WatchSettings[0]);
             Assert.Equal(RegistryWatcher.NotifyFilter.Value, registry.Filter);

@@ -18,6 +18,7 @@ namespace LorroMex.PelveLix.Client.Engines
 	/// quarantine file, an XML file in the Quarantine folder of the application folder: files as
 	/// Base64, folders with all they hold, registry values with their name, kind and data. The
 	/// custom actions write into the same file. Clean and restore run on a worker thread.
+	/// The log (Logger) is written when the user's GenerateLog preference is on.
 	/// </summary>
 	public sealed class CleanEngine : ICleanEngine
 	{
@@ -26,6 +27,7 @@ namespace LorroMex.PelveLix.Client.Engines
 		private IDefinitionCollection _definitions;
 		private EngineState _state = EngineState.Ready;
 		private volatile bool _stopRequested;
+		private bool _log;
 		private readonly ManualResetEvent _resumed = new ManualResetEvent(true);
 
 		/// <summary>Raised as the clean or restore goes on: what it does and where.</summary>
@@ -195,7 +197,11 @@ namespace LorroMex.PelveLix.Client.Engines
 			IDefinitionCollection failed = ObjectFactory.CreateDefinitionCollection();
 			IDefinitionCollection restartNeeded = ObjectFactory.CreateDefinitionCollection();
 			int cleaned = 0;
-			Logger.StartClean();
+			_log = AppSetting.Instance.UserPreference.GenerateLog;
+			if (_log)
+			{
+				Logger.StartClean();
+			}
 			try
 			{
 				string file = Path.Combine(QuarantinePath, DateTime.Now.ToString("yyyyMMdd-HHmmss-fff", CultureInfo.InvariantCulture) + ".xml");
@@ -232,7 +238,10 @@ namespace LorroMex.PelveLix.Client.Engines
 			{
 				DebugLogger.WriteException(ex);
 			}
-			Logger.DoneClean(cleaned, failed, watch.Elapsed);
+			if (_log)
+			{
+				Logger.DoneClean(cleaned, failed, watch.Elapsed);
+			}
 			if (!_stopRequested)
 			{
 				_state = EngineState.Completed;
@@ -246,7 +255,10 @@ namespace LorroMex.PelveLix.Client.Engines
 		/// </summary>
 		private bool CleanDefinition(IDefinition definition, XmlTextWriter media)
 		{
-			Logger.WriteSectionStart(definition.Name);
+			if (_log)
+			{
+				Logger.WriteSectionStart(definition.Name);
+			}
 			List<IAction> actions = new List<IAction>();
 			for (int i = 0; i < definition.Actions.Count; i++)
 			{
@@ -273,11 +285,17 @@ namespace LorroMex.PelveLix.Client.Engines
 				if (done)
 				{
 					definition.Actions.Remove(action);
-					Logger.WriteSuccess(item);
+					if (_log)
+					{
+						Logger.WriteSuccess(item);
+					}
 				}
 				else
 				{
-					Logger.WriteFail(item);
+					if (_log)
+					{
+						Logger.WriteFail(item);
+					}
 					restart |= IsLeftBehind(action as IFileSystemAction);
 				}
 			}

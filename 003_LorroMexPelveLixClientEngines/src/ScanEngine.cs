@@ -536,16 +536,17 @@ namespace LorroMex.PelveLix.Client.Engines
 					DebugLogger.WriteException(e);
 				}
 
-				// Null or empty means nothing was found. Otherwise the definition holds the custom
-				// action (whose Clean the clean engine calls) and the actions it returned.
+				// Null or empty means nothing was found. Otherwise the definition holds the actions it
+				// returned and, after them in the same sequence, the custom action, whose Clean the
+				// clean engine calls once they are removed.
 				if(actions != null && !actions.IsEmpty)
 				{
-					AddFound(item.Key, info);
 					for(int i = 0; i < actions.Count; i++)
 					{
 						actions[i].ExecutionSequence = info.ExecutionSequence;
 						Found(item.Key, actions[i]);
 					}
+					AddFound(item.Key, info);
 				}
 			}
 		}

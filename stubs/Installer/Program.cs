@@ -21,6 +21,8 @@ namespace Installer
 
 			InstallHelper installer = new InstallHelper();
 			installer.Context = new InstallContext(null, new string[] { "TargetDir=" + targetDir });
+			// Mono's InstallContext lowercases the values it parses; Windows Installer hands the folder on as it is.
+			installer.Context.Parameters["TargetDir"] = targetDir;
 			if(action == "install")
 			{
 				if(File.Exists(stateFile))
