@@ -20,8 +20,8 @@ namespace Installer
 			string stateFile = Path.Combine(targetDir, "Install.InstallState");
 
 			InstallHelper installer = new InstallHelper();
-			installer.Context = new InstallContext(null, new string[] { "TargetDir=" + targetDir });
-			// Mono's InstallContext lowercases the values it parses; Windows Installer hands the folder on as it is.
+			// Set as it is: Mono's InstallContext lowercases the values it parses from arguments.
+			installer.Context = new InstallContext();
 			installer.Context.Parameters["TargetDir"] = targetDir;
 			if(action == "install")
 			{
