@@ -114,6 +114,7 @@ namespace LorroMex.PelveLix.Client.Tests
             info.EnvironmentVariables["TEMP"] = Path.Combine(root, "temp");
             info.EnvironmentVariables["SWK_POWER_LOG"] = Path.Combine(root, "power.log");
             info.EnvironmentVariables["PATH"] = Path.Combine(root, "path") + ":" + Environment.GetEnvironmentVariable("PATH");
+            info.EnvironmentVariables["RUNNER_OUTPUT"] = Path.Combine(root, "runner.txt");
             using (Process process = Process.Start(info))
             {
                 string output = process.StandardOutput.ReadToEnd();
@@ -126,8 +127,9 @@ namespace LorroMex.PelveLix.Client.Tests
         private string[] Steps(params string[] steps)
         {
             Tuple<string, int> result = Run("ControlCenterRunner.exe", "\"" + string.Join("\" \"", steps) + "\"");
-            Assert.True(result.Item2 == 0, result.Item1);
-            return result.Item1.Replace(root, "~").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            string output = File.ReadAllText(Path.Combine(root, "runner.txt"));
+            Assert.True(result.Item2 == 0, output + result.Item1);
+            return output.Replace(root, "~").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
         }
 
         private static string[] Concat(string[] first, params string[] second)

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.IO;
 using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -27,6 +28,8 @@ public static class ControlCenterRunner
 	[STAThread]
 	public static void Main(string[] args)
 	{
+		// The lines go to the file RUNNER_OUTPUT names, apart from what the runtime itself logs to standard output.
+		Console.SetOut(new StreamWriter(Environment.GetEnvironmentVariable("RUNNER_OUTPUT")) { AutoFlush = true });
 		_steps = args;
 		for (; _next < args.Length && args[_next] != "start"; _next++)
 		{
