@@ -196,10 +196,9 @@ namespace LorroMex.PelveLix.Client.AppStarter {
 			string	exceptionInfo = GetExceptionInfo(e);
 			if (exceptionInfo.Length > 0) {
 				try {
-					// OpenOrCreate without seeking starts writing at offset 0. New text therefore
-					// overwrites the start of an existing log rather than appending to it. Logging
-					// failures are swallowed so that reporting an error never throws.
-					using (StreamWriter sw = new StreamWriter(new FileStream(Path.Combine(ApplicationPath, "OnlineUpdateError.log"), FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite))) {
+					// Append adds new text after the existing log. Logging failures are swallowed so
+					// that reporting an error never throws.
+					using (StreamWriter sw = new StreamWriter(new FileStream(Path.Combine(ApplicationPath, "OnlineUpdateError.log"), FileMode.Append, FileAccess.Write, FileShare.ReadWrite))) {
 						sw.WriteLine(exceptionInfo);
 					}
 				} catch {
