@@ -86,9 +86,10 @@ namespace LorroMex.PelveLix.Client.Engines
 
                     this._workerThread = new Thread( ts );
                     this._workerThread.IsBackground = true;
-                    this._workerThread.Start();
 
                     this._state = EngineState.Running;
+
+                    this._workerThread.Start();
                 }
                 catch ( Exception ex )
                 {
@@ -179,9 +180,10 @@ namespace LorroMex.PelveLix.Client.Engines
 
                 this._workerThread = new Thread( ts );
                 this._workerThread.IsBackground = true;
-                this._workerThread.Start();
 
                 this._state = EngineState.Running;
+
+                this._workerThread.Start();
             }
             catch ( Exception ex )
             {
@@ -213,9 +215,10 @@ namespace LorroMex.PelveLix.Client.Engines
 
                 this._workerThread = new Thread( new ThreadStart( this.StartDownload ) );
                 this._workerThread.IsBackground = true;
-                this._workerThread.Start();
 
                 this._state = EngineState.Running;
+
+                this._workerThread.Start();
             }
             catch ( Exception ex )
             {
@@ -1822,7 +1825,7 @@ namespace LorroMex.PelveLix.Client.Engines
                     }
 
                     // Save file
-                    using ( FileStream stream = new FileStream( filePath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None ) )
+                    using ( FileStream stream = new FileStream( filePath, FileMode.Create, FileAccess.Write, FileShare.None ) )
                     {
                         stream.Write( data, 0, data.Length );
                     }
@@ -2400,7 +2403,9 @@ namespace LorroMex.PelveLix.Client.Engines
 
             try
             {
-                csp = ServiceAgent.CreateCSP();
+                using ( csp = ServiceAgent.CreateCSP() )
+                {
+                }
             }
             catch ( CryptographicException )
             {

@@ -163,9 +163,6 @@ namespace LorroMex.PelveLix.Client.Engines
 						DebugLogger.WriteError("Failed to adjust shutdown token. Win32Exception: "
 							+ GetLastWin32ErrorMessage(lastError));
 					}
-									
-					// The token handle is closed only after the adjustment call has been made.
-					SafeNativeMethods.CloseHandle(hToken.ToInt32());
 				}
 				catch(Exception ex)
 				{
@@ -173,7 +170,11 @@ namespace LorroMex.PelveLix.Client.Engines
 				}
 				finally
 				{
-					// The process handle is closed on every path once OpenProcess has succeeded.
+					// The token handle, once opened, and the process handle are closed on every path.
+					if(hToken != IntPtr.Zero)
+					{
+						SafeNativeMethods.CloseHandle(hToken.ToInt32());
+					}
 					SafeNativeMethods.CloseHandle(processHandle);
 				}
 			}
@@ -322,7 +323,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			/// <param name="DisableWakeEvent">true if the system disables all wake events. If the value is false,
 			/// any enabled wake events are allowed to wake the computer.</param>
 			/// <returns></returns>
-			[DllImport("Powrprof.dll", CharSet=CharSet.Auto)]
+			[DllImport("Powrprof.dll", CharSet=CharSet.Auto, SetLastError=true)]
 			public static extern int SetSuspendState(int Hibernate, int ForceCritical, int DisableWakeEvent);
 
 			/// <summary>
@@ -339,7 +340,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			/// <param name="bInheritHandle">Should the child process inherit the handle or not</param>
 			/// <param name="dwProcessId">Identifier of process to open</param>
 			/// <returns>Handle to opened process</returns>
-			[DllImport("Kernel32.dll", CharSet=CharSet.Auto)]
+			[DllImport("Kernel32.dll", CharSet=CharSet.Auto, SetLastError=true)]
 			public static extern int OpenProcess(int dwDesiredAccess, bool bInheritHandle, 
 											int dwProcessId);
 
@@ -358,7 +359,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			/// <param name="desiredAccess">Desired access to process</param>
 			/// <param name="tokenHandle">Handle to the newly open process token</param>
 			/// <returns>true on success otherwise false</returns>
-			[DllImport("Advapi32.dll", CharSet=CharSet.Auto)]
+			[DllImport("Advapi32.dll", CharSet=CharSet.Auto, SetLastError=true)]
 			public static extern int OpenProcessToken(int processHandle, int desiredAccess,
 				ref IntPtr tokenHandle);
 
@@ -369,7 +370,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			/// <param name="lpName">Name of the privilege</param>
 			/// <param name="lpLuid">Locally unique identifer</param>
 			/// <returns>true on success otherwise false</returns>
-			[DllImport("Advapi32.dll", CharSet=CharSet.Auto)]
+			[DllImport("Advapi32.dll", CharSet=CharSet.Auto, SetLastError=true)]
 			public static extern int LookupPrivilegeValue(string lpSystemName,string lpName, 
 										ref LUID lpLuid);
 
@@ -385,7 +386,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			/// <param name="ReturnLength">Pointer to a variable that receives the number of bytes
 			/// required to hold the complete return.</param>
 			/// <returns>true on success otherwise false</returns>
-			[DllImport("Advapi32.dll", CharSet=CharSet.Auto)]
+			[DllImport("Advapi32.dll", CharSet=CharSet.Auto, SetLastError=true)]
 			public static extern int AdjustTokenPrivileges(IntPtr TokenHandle, int DisableAllPrivileges,
 				ref TOKEN_PRIVILEGES NewState, int BufferLength, ref TOKEN_PRIVILEGES
 				PreviousState, ref int ReturnLength);
@@ -397,7 +398,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			/// <param name="uFlags">Specifies how to shut down</param>
 			/// <param name="dwReserved">Reserved value must be set to zero</param>
 			/// <returns>true on success otherwise false</returns>
-			[DllImport("User32.dll", CharSet=CharSet.Auto)]
+			[DllImport("User32.dll", CharSet=CharSet.Auto, SetLastError=true)]
 			public static extern int ExitWindowsEx(int uFlags, int dwReserved);
 
 			/// <summary>
