@@ -388,17 +388,22 @@ namespace LorroMex.PelveLix.Client.Tests
         {
             string[] lines = Steps("start", Past, "click:cmdNext", "click:taskScan", "click:cmdScanMethodStart", "wait:lblScanResultText=Did not find any spyware.",
                 "click:taskScan", "click:cmdScanMethodStart", "wait:lblScanResultText=Did not find any spyware.", "click:taskReport", "print:lvwReport",
-                "click:cmdReportView", "print:Text", "print:txtReport", "close", "answer:Yes", "click:cmdReportDelete", "print:lvwReport", "answer:Yes",
-                "click:cmdReportDeleteAll", "print:lblReportScan", "print:lvwReport", "click:taskQuit");
+                "select:lvwReport=1", "click:cmdReportView", "print:Text", "print:txtReport", "close", "print:Text", "close", "click:tlbbtnHome",
+                "click:taskReport", "answer:Yes", "click:cmdReportDelete", "print:lvwReport", "answer:Yes", "click:cmdReportDeleteAll", "print:lblReportScan",
+                "print:lvwReport", "click:taskQuit");
 
             Assert.Equal("lvwReport=2 item(s)", lines[0]);
             Assert.Matches(@"^Text=Scan Report - Scan\d{17}\.txt$", lines[1]);
             Assert.Equal(new[] { "txtReport=Scan Report", "Scan Type: Full" }, new[] { lines[2], lines[3] });
+            Assert.Equal("Spyware Found: 0", lines[8]);
+            // With both reports selected, View shows each of them in turn.
+            Assert.Matches(@"^Text=Scan Report - Scan\d{17}\.txt$", lines[9]);
+            Assert.NotEqual(lines[1], lines[9]);
             Assert.Equal(new[]
             {
-                "Spyware Found: 0", "dialog MessageBoxForm [Delete Selected?] Yes", "lvwReport=1 item(s)", "dialog MessageBoxForm [Delete All?] Yes",
+                "dialog MessageBoxForm [Delete Selected?] Yes", "lvwReport=1 item(s)", "dialog MessageBoxForm [Delete All?] Yes",
                 "lblReportScan=Scan history is empty.", "lvwReport=0 item(s)", "ended",
-            }, lines.Skip(8));
+            }, lines.Skip(10));
             Assert.Empty(Directory.GetFiles(Path.Combine(app, "Reports")));
         }
 

@@ -40,10 +40,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 					{
 						if (this.lvwBackupList.Items[index].Selected)
 						{
-							// The path comes from the last entry of SelectedItems, not from the
-							// item at this index; the item at this index is the one removed after
-							// the delete.
-							string path = this.lvwBackupList.SelectedItems[this.lvwBackupList.SelectedItems.Count - 1].Tag as string;
+							// The path comes from the item at this index, the one removed after the
+							// delete.
+							string path = this.lvwBackupList.Items[index].Tag as string;
 
 							// A blank path leaves the item in the list and deletes no file.
 							if (!StringHelper.IsBlank(path))
@@ -53,10 +52,6 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 							}
 						}
 					}
-
-					// EndUpdate is not in a finally block, so an exception inside the loop is
-					// logged and the list keeps BeginUpdate in effect.
-					this.lvwBackupList.EndUpdate();
 				}
 				else
 				{
@@ -70,6 +65,12 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 			}
 			finally
 			{
+				// EndUpdate is in the finally block, so the list repaints after a failed delete too.
+				if (onlySelected)
+				{
+					this.lvwBackupList.EndUpdate();
+				}
+
 				// Button state is worked out from what is left in the list, so after a partial
 				// failure only the surviving items count.
 				if (this.lvwBackupList.Items.Count > 0)
@@ -301,8 +302,8 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 						{
 						}
 
-						// Only values below 1 are refused; there is no upper bound in this check.
-						if (port < 1)
+						// Only ports from 1 to 65535 are taken.
+						if (port < 1 || port > 65535)
 						{
 							MessageBox.Show(this, "Please specify a valid port.", "Proxy Port", MessageBoxButtons.OK, MessageBoxIcon.Warning);
 							this.txtProxyPort.Focus();
@@ -378,6 +379,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 			}
 
 			IList pausedEngines;
+			bool hasActivity = false;
 
 			try
 			{
@@ -393,6 +395,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 					// user are left alone and are not resumed later.
 					if (engine.State == EngineState.Running || engine.State == EngineState.Paused)
 					{
+						hasActivity = true;
 						//pause any running engine
 						if (engine.State == EngineState.Running)
 						{
@@ -405,9 +408,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 				//restore the mouse pointer
 				this.Cursor = Cursors.Default;
 
-				// No prompt is shown when nothing was running; the default button is No, so
-				// pressing Enter keeps the app open.
-				if (pausedEngines.Count > 0 && MessageBox.Show(this, "This will cancel your current activity. Are you sure you want to quit?",
+				// No prompt is shown when nothing was running or paused; the default button is No,
+				// so pressing Enter keeps the app open.
+				if (hasActivity && MessageBox.Show(this, "This will cancel your current activity. Are you sure you want to quit?",
 					"Quit?", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
 				{
 					this.Cursor = Cursors.WaitCursor;

@@ -1145,7 +1145,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 			// 
 			this.txtProxyPort.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
 			this.txtProxyPort.Location = new System.Drawing.Point(317, 51);
-			this.txtProxyPort.MaxLength = 4;
+			this.txtProxyPort.MaxLength = 5;
 			this.txtProxyPort.Name = "txtProxyPort";
 			this.txtProxyPort.Size = new System.Drawing.Size(39, 21);
 			this.txtProxyPort.TabIndex = 104;

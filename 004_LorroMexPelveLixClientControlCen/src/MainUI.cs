@@ -347,7 +347,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 		private void ViewReport() {
 			for (int i = lvwReport.Items.Count - 1; i > -1; i--) {
 				if (lvwReport.Items[i].Selected) {
-					string fn = lvwReport.SelectedItems[lvwReport.SelectedItems.Count - 1].Tag as string;
+					string fn = lvwReport.Items[i].Tag as string;
 					if (!StringHelper.IsBlank(fn)) {
 						using (ReportViewer frm = new ReportViewer(fn)) {
 							frm.ShowDialog(this);
@@ -371,15 +371,13 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 					// The loop walks backwards so RemoveAt does not skip the next item.
 					for (int i = lvwReport.Items.Count - 1; i > -1; i--) {
 						if (lvwReport.Items[i].Selected) {
-							string fn = lvwReport.SelectedItems[lvwReport.SelectedItems.Count - 1].Tag as string;
+							string fn = lvwReport.Items[i].Tag as string;
 							if (!StringHelper.IsBlank(fn)) {
 								ScanEngine.DeleteReportFile(fn);
 								lvwReport.Items.RemoveAt(i);
 							}
 						}
 					}
-
-					lvwReport.EndUpdate();
 				}
 				else {
 					ScanEngine.DeleteAllReportFile();
@@ -390,8 +388,12 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 				DebugLogger.WriteException(ex);
 			}
 			finally {
-				// This runs even after a failed delete, so the buttons always match the items that
-				// remain.
+				// This runs even after a failed delete, so the list repaints and the buttons always
+				// match the items that remain.
+				if (onlySelected) {
+					lvwReport.EndUpdate();
+				}
+
 				if (lvwReport.Items.Count > 0) {
 					cmdReportDeleteAll.Enabled = true;
 					cmdReportView.Enabled = cmdReportDelete.Enabled = lvwReport.SelectedItems.Count > 0;
@@ -570,8 +572,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 		#region Quarantine
 		private void ShowQuarantineList(bool addToNavigationStack) {
 			if (addToNavigationStack) {
-				// Unlike the other views, this guard does not check whether the panel is visible.
-				if (_views.Current == SystemView.Quarantine) {
+				if (_views.Current == SystemView.Quarantine && pnlBackup.Visible) {
 					return;
 				}
 
