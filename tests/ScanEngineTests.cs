@@ -75,7 +75,7 @@ namespace LorroMex.PelveLix.Client.Tests
             ProcessStartInfo info = new ProcessStartInfo("sqlite3", "-bail \"" + dat + "\"") { UseShellExecute = false, RedirectStandardInput = true };
             using (Process sqlite = Process.Start(info))
             {
-                sqlite.StandardInput.Write(File.ReadAllText(Path.Combine(AppFolder.Bin, "..", "003_LorroMexPelveLixClientEngines", "Definitions.sql")) + extraSql);
+                sqlite.StandardInput.Write(File.ReadAllText(Path.Combine(AppFolder.Bin, "..", "Engines", "Definitions.sql")) + extraSql);
                 sqlite.StandardInput.Close();
                 Assert.True(sqlite.WaitForExit(10000) && sqlite.ExitCode == 0);
             }

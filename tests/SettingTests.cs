@@ -23,7 +23,7 @@ namespace LorroMex.PelveLix.Client.Tests
         [Fact]
         public void ShippedSettingsReadBackAfterTheInstallEncryptsThem()
         {
-            string shipped = Path.Combine(AppFolder.Bin, "..", "003_LorroMexPelveLixClientEngines", "setting.config");
+            string shipped = Path.Combine(AppFolder.Bin, "..", "Engines", "setting.config");
             Setting setting = Read(File.ReadAllText(shipped));
 
             Assert.Equal("http://127.0.0.1:8731/services/ProductService.asmx", setting.ServiceUrl);
