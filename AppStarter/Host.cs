@@ -57,10 +57,6 @@ namespace LorroMex.PelveLix.Client.AppStarter {
 		/// </summary>
 		private const string	NEW_LINE = "\r\n";
 
-		#endregion
-
-		#region Private Constants
-
 		/// <summary>
 		/// Defines an item separator.
 		/// </summary>
@@ -128,18 +124,17 @@ namespace LorroMex.PelveLix.Client.AppStarter {
 											if (updateFileNames[j].ToLower(CultureInfo.InvariantCulture).IndexOf(".dll") > -1) {
 												basePath = CustomActionDirectory;
 											}
-											// Strips the trailing ".new" from the full path:
-											// "*.new".Length + 1 is 4, the length of ".new". For
+											// Strips the trailing ".new" from the full path. For
 											// example "...\a.exe.new" becomes "...\a.exe", and
 											// only the file name is then kept and joined to the
 											// target folder.
-											string	sourceName = updateFileNames[j].Substring(0, updateFileNames[j].Length - "*.new".Length + 1);
-											sourceName = Path.GetFileName(sourceName);
-											sourceName = Path.Combine(basePath, sourceName);
+											string	targetPath = updateFileNames[j].Substring(0, updateFileNames[j].Length - ".new".Length);
+											targetPath = Path.GetFileName(targetPath);
+											targetPath = Path.Combine(basePath, targetPath);
 											// Overwrites an existing file. A failure on one file
 											// is logged and the loop goes on with the next, so one
 											// locked file does not stop the rest.
-											File.Copy(updateFileNames[j], sourceName, true);
+											File.Copy(updateFileNames[j], targetPath, true);
 										} catch (Exception ex) {
 											WriteException(ex);
 										}
@@ -150,10 +145,10 @@ namespace LorroMex.PelveLix.Client.AppStarter {
 								if (updateFileNames != null && updateFileNames.Length > 0) {
 									for (int j = 0; j < updateFileNames.Length; j++) {
 										try {
-											string	sourceName = updateFileNames[j].Substring(0, updateFileNames[j].Length - "*.new".Length + 1);
-											sourceName = Path.GetFileName(sourceName);
-											sourceName = Path.Combine(ApplicationPath, sourceName);
-											File.Copy(updateFileNames[j], sourceName, true);
+											string	targetPath = updateFileNames[j].Substring(0, updateFileNames[j].Length - ".new".Length);
+											targetPath = Path.GetFileName(targetPath);
+											targetPath = Path.Combine(ApplicationPath, targetPath);
+											File.Copy(updateFileNames[j], targetPath, true);
 										} catch (Exception ex) {
 											WriteException(ex);
 										}
@@ -299,10 +294,6 @@ namespace LorroMex.PelveLix.Client.AppStarter {
 			traceInfo = String.Empty;
 		}
 
-		#endregion
-
-		#region Private Static Methods
-
 		/// <summary>
 		/// The Main method is the entry point of the application.
 		/// </summary>
@@ -317,12 +308,11 @@ namespace LorroMex.PelveLix.Client.AppStarter {
 				//	Check if update needs to take place.
 				CompleteUpdateIfPending();
 				//	Try to start the target application(s).
-				string	arg = args[0];
 				// The first character of the trimmed first argument is always dropped before
 				// splitting. The remainder is a '|'-separated list of paths relative to the
 				// application folder, and blank entries are skipped. An argument that is empty
 				// after trimming makes Substring(1) throw.
-				string	argument = arg.Trim().Substring(1);
+				string	argument = args[0].Trim().Substring(1);
 				string[]	names = argument.Split('|');
 				if (names != null && names.Length > 0) {
 					for (int i = 0; i < names.Length; i ++) {
