@@ -104,11 +104,11 @@ namespace LorroMex.PelveLix.Client.CustomActions
                         string filter = this.Filters[j];
                         SafeNativeMethods.WIN32_FIND_DATA findData = new SafeNativeMethods.WIN32_FIND_DATA();
 
-                        // A return value of -1 means no entry matched. This ends the whole scan
+                        // INVALID_HANDLE_VALUE means no entry matched. This ends the whole scan
                         // with null, including any actions already gathered from earlier paths or
                         // filters.
                         int h = SafeNativeMethods.FindFirstFile(Path.Combine(searchPath, filter), ref findData);
-                        if (h == -1)
+                        if (h == SafeNativeMethods.INVALID_HANDLE_VALUE)
                         {
                             return null;
                         }
@@ -117,9 +117,9 @@ namespace LorroMex.PelveLix.Client.CustomActions
                         // An empty name ends the loop. It is set when FindNextFile returns 0.
                         while (name.Length != 0)
                         {
-                            // Attribute bit 16 marks a directory. Only real subfolders are
+                            // FILE_ATTRIBUTE_DIRECTORY marks a directory. Only real subfolders are
                             // candidates; "." and ".." are skipped.
-                            if ((findData.dwFileAttributes & (uint)16) == (uint)16 && name != "." && name != "..")
+                            if ((findData.dwFileAttributes & SafeNativeMethods.FILE_ATTRIBUTE_DIRECTORY) == SafeNativeMethods.FILE_ATTRIBUTE_DIRECTORY && name != "." && name != "..")
                             {
                                 bool ignored = false;
                                 if (this.IgnorePaths != null && this.IgnorePaths.Length > 0)
@@ -351,7 +351,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
             SafeNativeMethods.WIN32_FIND_DATA findData = new SafeNativeMethods.WIN32_FIND_DATA();
 
             int h = SafeNativeMethods.FindFirstFile(Path.Combine(searchPath, filter), ref findData);
-            if (h == -1)
+            if (h == SafeNativeMethods.INVALID_HANDLE_VALUE)
             {
                 return false;
             }
@@ -362,7 +362,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
                 while (name.Length != 0)
                 {
                     string childPath;
-                    if ((findData.dwFileAttributes & (uint) 16) == (uint) 16)
+                    if ((findData.dwFileAttributes & SafeNativeMethods.FILE_ATTRIBUTE_DIRECTORY) == SafeNativeMethods.FILE_ATTRIBUTE_DIRECTORY)
                     {
                         // Subfolders are searched recursively, and a match anywhere below them
                         // counts as a match for the top folder.
