@@ -89,7 +89,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
                 IActionCollection actions = ObjectFactory.CreateActionCollection();
                 string[] files = null;
                 string file = null;
-                string file2 = null;
+                string shortName = null;
                 string keyword = null;
                 string[] names = null;
                 string path = null;
@@ -119,7 +119,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                         // registry values match. The short name covers Run entries
                                         // that use the 8.3 form of the path.
                                         file = StringHelper.ToLower(files[j]);
-                                        file2 = FSHelper.ConvertToShortName(file);
+                                        shortName = FSHelper.ConvertToShortName(file);
                                         //
                                         // Step 1 to compare by file lengths
                                         //
@@ -198,8 +198,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                                                             path = StringHelper.ToLower(path);
                                                                                             // A substring match is enough, because the IndexOf
                                                                                             // test also covers exact equality.
-                                                                                            if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, file2)
-                                                                                                || path.IndexOf(file) > -1 || path.IndexOf(file2) > -1)
+                                                                                            if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, shortName)
+                                                                                                || path.IndexOf(file) > -1 || path.IndexOf(shortName) > -1)
                                                                                             {
                                                                                                 AddRegistryAction(ref actions, Microsoft.Win32.RegistryHive.CurrentUser, "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", names[n1]);
                                                                                             }
@@ -231,8 +231,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                                                     for(int n1=0; n1<names.Length; n1++)
                                                                                     {
                                                                                         path = StringHelper.ToLower(names[n1]);
-                                                                                        if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, file2)
-                                                                                            || path.IndexOf(file) > -1 || path.IndexOf(file2) > -1)
+                                                                                        if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, shortName)
+                                                                                            || path.IndexOf(file) > -1 || path.IndexOf(shortName) > -1)
                                                                                         {
                                                                                             // The lowercased name is passed on, not the
                                                                                             // original. This relies on registry value names
@@ -266,8 +266,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                                                         if(path != null)
                                                                                         {
                                                                                             path = StringHelper.ToLower(path);
-                                                                                            if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, file2)
-                                                                                                || path.IndexOf(file) > -1 || path.IndexOf(file2) > -1)
+                                                                                            if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, shortName)
+                                                                                                || path.IndexOf(file) > -1 || path.IndexOf(shortName) > -1)
                                                                                             {
                                                                                                 AddRegistryAction(ref actions, Microsoft.Win32.RegistryHive.LocalMachine, "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", names[n1]);
                                                                                             }
@@ -309,8 +309,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                                                                 for(int n1=0; n1<names.Length; n1++)
                                                                                                 {
                                                                                                     path = StringHelper.ToLower(names[n1]);
-                                                                                                    if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, file2)
-                                                                                                        || path.IndexOf(file) > -1 || path.IndexOf(file2) > -1)
+                                                                                                    if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, shortName)
+                                                                                                        || path.IndexOf(file) > -1 || path.IndexOf(shortName) > -1)
                                                                                                     {
                                                                                                         AddRegistryAction(ref actions, Microsoft.Win32.RegistryHive.Users, snr, path);
                                                                                                     }
@@ -395,8 +395,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                                                 if(path != null)
                                                                                 {
                                                                                     path = StringHelper.ToLower(path);
-                                                                                    if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, file2)
-                                                                                        || path.IndexOf(file) > -1 || path.IndexOf(file2) > -1)
+                                                                                    if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, shortName)
+                                                                                        || path.IndexOf(file) > -1 || path.IndexOf(shortName) > -1)
                                                                                     {
                                                                                         AddRegistryAction(ref actions, Microsoft.Win32.RegistryHive.CurrentUser, "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", names[n1]);
                                                                                     }
@@ -425,8 +425,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                                             for(int n1=0; n1<names.Length; n1++)
                                                                             {
                                                                                 path = StringHelper.ToLower(names[n1]);
-                                                                                if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, file2)
-                                                                                    || path.IndexOf(file) > -1 || path.IndexOf(file2) > -1)
+                                                                                if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, shortName)
+                                                                                    || path.IndexOf(file) > -1 || path.IndexOf(shortName) > -1)
                                                                                 {
                                                                                     AddRegistryAction(ref actions, Microsoft.Win32.RegistryHive.CurrentUser, "SOFTWARE\\Microsoft\\Windows\\ShellNoRoam\\MUICache", path);
                                                                                 }
@@ -457,8 +457,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                                                 if(path != null)
                                                                                 {
                                                                                     path = StringHelper.ToLower(path);
-                                                                                    if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, file2)
-                                                                                        || path.IndexOf(file) > -1 || path.IndexOf(file2) > -1)
+                                                                                    if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, shortName)
+                                                                                        || path.IndexOf(file) > -1 || path.IndexOf(shortName) > -1)
                                                                                     {
                                                                                         AddRegistryAction(ref actions, Microsoft.Win32.RegistryHive.LocalMachine, "SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Run", names[n1]);
                                                                                     }
@@ -495,8 +495,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                                                                         for(int n1=0; n1<names.Length; n1++)
                                                                                         {
                                                                                             path = StringHelper.ToLower(names[n1]);
-                                                                                            if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, file2)
-                                                                                                || path.IndexOf(file) > -1 || path.IndexOf(file2) > -1)
+                                                                                            if(StringHelper.IsEqual(path, file) || StringHelper.IsEqual(path, shortName)
+                                                                                                || path.IndexOf(file) > -1 || path.IndexOf(shortName) > -1)
                                                                                             {
                                                                                                 AddRegistryAction(ref actions, Microsoft.Win32.RegistryHive.Users, snr, path);
                                                                                             }
