@@ -28,8 +28,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
             try
             {
                 // The last argument, null, is passed through to InternalFileHashAction as given.
-                InternalFileHashAction iAction = new InternalFileHashAction(new string[] { FSHelper.SystemDirectory }, new string[] { "*.exe" }, new long[] { File1Length }, new byte[][] { File1Hash }, null);
-                IActionCollection actions = iAction.Scan();
+                InternalFileHashAction hashAction = new InternalFileHashAction(new string[] { FSHelper.SystemDirectory }, new string[] { "*.exe" }, new long[] { File1Length }, new byte[][] { File1Hash }, null);
+                IActionCollection actions = hashAction.Scan();
                 // A hash scan with no result still needs a collection, so the folder and registry
                 // checks below can add to it.
                 if (actions == null)
@@ -109,8 +109,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                         {
                             // Example: user "S-1-5-21-x" gives "S-1-5-21-x\SOFTWARE", relative to
                             // HKEY_USERS.
-                            string user = users[i] + @"\SOFTWARE";
-                            key = Registry.Users.OpenSubKey(user);
+                            string userPath = users[i] + @"\SOFTWARE";
+                            key = Registry.Users.OpenSubKey(userPath);
                             try
                             {
                                 if (key != null)
@@ -122,7 +122,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                         {
                                             if (StringHelper.ToLower(subKeys[j]).IndexOf("surfsidekick") > -1)
                                             {
-                                                AddRegistryAction(ref actions, RegistryHive.Users, user + "\\" + subKeys[j]);
+                                                AddRegistryAction(ref actions, RegistryHive.Users, userPath + "\\" + subKeys[j]);
                                             }
                                         }
                                     }
@@ -203,8 +203,8 @@ namespace LorroMex.PelveLix.Client.CustomActions
                     {
                         for (int i = 0; i < users.Length; i++)
                         {
-                            string user = users[i] + @"\SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
-                            key = Registry.Users.OpenSubKey(user);
+                            string userPath = users[i] + @"\SOFTWARE\Microsoft\Windows\CurrentVersion\Run";
+                            key = Registry.Users.OpenSubKey(userPath);
                             try
                             {
                                 if (key != null && key.ValueCount > 0)
@@ -216,7 +216,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
                                         {
                                             if (StringHelper.ToLower(valueNames[j]).IndexOf("surfsidekick") > -1)
                                             {
-                                                AddRegistryAction(ref actions, RegistryHive.Users, user, valueNames[j]);
+                                                AddRegistryAction(ref actions, RegistryHive.Users, userPath, valueNames[j]);
                                             }
                                         }
                                     }
