@@ -139,15 +139,15 @@ namespace LorroMex.PelveLix.Client.CustomActions
 
 			// Each loaded user hive is reset, not just the current user's, so every profile loses
 			// the locks.
-			string[] keynames = Registry.Users.GetSubKeyNames();
+			string[] userSids = Registry.Users.GetSubKeyNames();
 
-			if (keynames != null && keynames.Length > 0)
+			if (userSids != null && userSids.Length > 0)
 			{
 				string keyName = null;
 
-				for (int i = 0; i < keynames.Length; i++)
+				for (int i = 0; i < userSids.Length; i++)
 				{
-					keyName = keynames[i] + @"\Software\Microsoft\Windows\CurrentVersion\Policies\System";
+					keyName = userSids[i] + @"\Software\Microsoft\Windows\CurrentVersion\Policies\System";
 
 					try
 					{
@@ -206,7 +206,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
 
 					// Explorer policies live under a separate key, opened in its own try so a
 					// failure on System does not skip this one.
-					keyName = keynames[i] + @"\Software\Microsoft\Windows\CurrentVersion\Policies\Explorer";
+					keyName = userSids[i] + @"\Software\Microsoft\Windows\CurrentVersion\Policies\Explorer";
 
 					try
 					{
