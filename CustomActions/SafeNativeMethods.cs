@@ -42,7 +42,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst=SafeNativeMethods.MAX_PATH)]
             public string cFileName;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst=14)]
-            public string cAlternate;
+            public string cAlternateFileName;
         }
 
         [DllImport("Kernel32.dll", CharSet=CharSet.Auto, EntryPoint="FindFirstFile")]
