@@ -1860,24 +1860,24 @@ namespace LorroMex.PelveLix.Client.Engines
             for ( int index = 0; index < processed; index++ )
             {
                 string filename = Path.GetFileName( files[index] );
-                string oldDir = Path.Combine( tempPath, Path.GetFileNameWithoutExtension( files[index] ) );
+                string extractDir = Path.Combine( tempPath, Path.GetFileNameWithoutExtension( files[index] ) );
                 if ( StringHelper.IsEqual( filename, "AppStarter.exe" ) == true )
                 {
-                    oldDir += ".starter";
+                    extractDir += ".starter";
                 }
                 else
                 {
-                    oldDir += ".new";
+                    extractDir += ".new";
                 }
-                directories[index] = oldDir;
+                directories[index] = extractDir;
 
                 try
                 {
-                    if ( FSHelper.DirectoryExists( oldDir ) == true )
+                    if ( FSHelper.DirectoryExists( extractDir ) == true )
                     {
-                        Directory.Delete( oldDir, true );
+                        Directory.Delete( extractDir, true );
                     }
-                    Directory.CreateDirectory( oldDir );
+                    Directory.CreateDirectory( extractDir );
 
                     using ( ZipInputStream input = new ZipInputStream( File.Open( files[index], FileMode.Open, FileAccess.Read, FileShare.None ) ) )
                     {
@@ -1886,11 +1886,11 @@ namespace LorroMex.PelveLix.Client.Engines
                         {
                             if ( StringHelper.IsEqual( entry.Name, "AppStarter.exe" ) == true )
                             {
-                                filename = Path.Combine( oldDir, Path.GetFileName( entry.Name ) + ".starter" );
+                                filename = Path.Combine( extractDir, Path.GetFileName( entry.Name ) + ".starter" );
                             }
                             else
                             {
-                                filename = Path.Combine( oldDir, Path.GetFileName( entry.Name ) + ".new" );
+                                filename = Path.Combine( extractDir, Path.GetFileName( entry.Name ) + ".new" );
                             }
 
                             using ( FileStream output = new FileStream( filename, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None ) )
