@@ -2411,7 +2411,7 @@ namespace LorroMex.PelveLix.Client.Engines
             {
             }
 
-            return ( csp == null ) ? false : true;
+            return csp != null;
         }
 
         private static RSACryptoServiceProvider CreateCSP()
@@ -3314,7 +3314,7 @@ namespace LorroMex.PelveLix.Client.Engines
                     int dataLength = plain.Length;
 
                     // Determine size of the encrypted string
-                    RSAKeyTransform.SafeNativeMethods.CryptEncrypt( hKey, (0), (1), 0, null, ref dataLength, 0 );
+                    RSAKeyTransform.SafeNativeMethods.CryptEncrypt( hKey, 0, 1, 0, null, ref dataLength, 0 );
 
                     // Prepare data
                     byte[] cipher = new byte[dataLength];
