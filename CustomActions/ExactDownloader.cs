@@ -61,7 +61,7 @@ namespace LorroMex.PelveLix.Client.CustomActions
 		{
 			get
 			{
-				// Keywords are passed as given; how the base class uses them is not shown here.
+				// Keywords are passed as given; the base class lowercases each one before it compares.
 				return new string[] { "eXact Advertising" };
 			}
 		}
