@@ -77,7 +77,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 			this.imgHomeLicense = new System.Windows.Forms.Label();
 			this.imgHomeDefinition = new System.Windows.Forms.Label();
 			this.imgHomeAutoUpdate = new System.Windows.Forms.Label();
-			this.imgHomeSpyShiled = new System.Windows.Forms.Label();
+			this.imgHomeSpyShield = new System.Windows.Forms.Label();
 			this.lblHomeLicenseInfo = new System.Windows.Forms.Label();
 			this.lblHomeRunLicense = new System.Windows.Forms.Label();
 			this.lblHomeLicense = new System.Windows.Forms.Label();
@@ -88,7 +88,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 			this.lblHomeRunSpyShield = new System.Windows.Forms.Label();
 			this.lblHomeAutoUpdate = new System.Windows.Forms.Label();
 			this.lblHomeSpyShield = new System.Windows.Forms.Label();
-			this.tmrSpyShiled = new System.Windows.Forms.Timer(this.components);
+			this.tmrSpyShield = new System.Windows.Forms.Timer(this.components);
 			this.pnlBanner = new LorroMex.PelveLix.Client.XpControls.XpGradientPanel();
 			this.imgTitle = new System.Windows.Forms.Label();
 			this.imgLogo = new System.Windows.Forms.Label();
@@ -763,7 +763,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 			this.pnlHome.Controls.Add(this.imgHomeLicense);
 			this.pnlHome.Controls.Add(this.imgHomeDefinition);
 			this.pnlHome.Controls.Add(this.imgHomeAutoUpdate);
-			this.pnlHome.Controls.Add(this.imgHomeSpyShiled);
+			this.pnlHome.Controls.Add(this.imgHomeSpyShield);
 			this.pnlHome.Controls.Add(this.lblHomeLicenseInfo);
 			this.pnlHome.Controls.Add(this.lblHomeRunLicense);
 			this.pnlHome.Controls.Add(this.lblHomeLicense);
@@ -819,14 +819,14 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 			this.imgHomeAutoUpdate.Size = new System.Drawing.Size(16, 16);
 			this.imgHomeAutoUpdate.TabIndex = 17;
 			// 
-			// imgHomeSpyShiled
+			// imgHomeSpyShield
 			// 
-			this.imgHomeSpyShiled.BackColor = System.Drawing.Color.Transparent;
-			this.imgHomeSpyShiled.Font = new System.Drawing.Font("Tahoma", 8.25F, ((System.Drawing.FontStyle)((System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic))), System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
-			this.imgHomeSpyShiled.Location = new System.Drawing.Point(38, 48);
-			this.imgHomeSpyShiled.Name = "imgHomeSpyShiled";
-			this.imgHomeSpyShiled.Size = new System.Drawing.Size(16, 16);
-			this.imgHomeSpyShiled.TabIndex = 13;
+			this.imgHomeSpyShield.BackColor = System.Drawing.Color.Transparent;
+			this.imgHomeSpyShield.Font = new System.Drawing.Font("Tahoma", 8.25F, ((System.Drawing.FontStyle)((System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic))), System.Drawing.GraphicsUnit.Point, ((System.Byte)(0)));
+			this.imgHomeSpyShield.Location = new System.Drawing.Point(38, 48);
+			this.imgHomeSpyShield.Name = "imgHomeSpyShield";
+			this.imgHomeSpyShield.Size = new System.Drawing.Size(16, 16);
+			this.imgHomeSpyShield.TabIndex = 13;
 			// 
 			// lblHomeLicenseInfo
 			// 
@@ -944,10 +944,10 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 			this.lblHomeSpyShield.TabIndex = 14;
 			this.lblHomeSpyShield.Text = "You are protected by SpyShield™.";
 			// 
-			// tmrSpyShiled
+			// tmrSpyShield
 			// 
-			this.tmrSpyShiled.Interval = 2000;
-			this.tmrSpyShiled.Tick += new System.EventHandler(this.CheckSpyShieldRunning);
+			this.tmrSpyShield.Interval = 2000;
+			this.tmrSpyShield.Tick += new System.EventHandler(this.CheckSpyShieldRunning);
 			// 
 			// pnlBanner
 			// 
@@ -1522,7 +1522,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 			this.cmdUpdateCancel.Name = "cmdUpdateCancel";
 			this.cmdUpdateCancel.TabIndex = 77;
 			this.cmdUpdateCancel.Text = "Cancel";
-			this.cmdUpdateCancel.Click += new System.EventHandler(this.UpdateCancekClicked);
+			this.cmdUpdateCancel.Click += new System.EventHandler(this.UpdateCancelClicked);
 			// 
 			// lblUpdateProgress
 			// 

@@ -143,7 +143,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private Label imgHomeLicense;
 		private Label imgHomeDefinition;
 		private Label imgHomeAutoUpdate;
-		private Label imgHomeSpyShiled;
+		private Label imgHomeSpyShield;
 		private Label lblHomeLicenseInfo;
 		private Label lblHomeRunLicense;
 		private Label lblHomeLicense;
@@ -154,7 +154,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private Label lblHomeRunSpyShield;
 		private Label lblHomeAutoUpdate;
 		private Label lblHomeSpyShield;
-		private Timer tmrSpyShiled;
+		private Timer tmrSpyShield;
 		private XpGradientPanel pnlBanner;
 		private Label imgTitle;
 		private Label imgLogo;
@@ -251,7 +251,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private readonly Image imgBannerScan;
 		private readonly Image imgBannerReport;
 		private readonly Image imgBannerOnlineUpdate;
-		private readonly Image imgBannerQuarentine;
+		private readonly Image imgBannerQuarantine;
 		private readonly Image imgBannerSetting;
 		private readonly Image imgGreen;
 		private readonly Image imgRed;
@@ -278,7 +278,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 			this.imgBannerScan = resources.GetObject("BannerScan") as Image;
 			this.imgBannerReport = resources.GetObject("BannerReport") as Image;
 			this.imgBannerOnlineUpdate = resources.GetObject("BannerOnlineUpdate") as Image;
-			this.imgBannerQuarentine = resources.GetObject("BannerQuarantine") as Image;
+			this.imgBannerQuarantine = resources.GetObject("BannerQuarantine") as Image;
 			this.imgBannerSetting = resources.GetObject("BannerSetting") as Image;
 			this.imgGreen = resources.GetObject("Green") as Image;
 			this.imgRed = resources.GetObject("Red") as Image;
@@ -446,7 +446,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		/// <summary>
 		/// Shows the view that the history points at, without recording it again.
 		/// </summary>
-		private void ActvateView()
+		private void ActivateView()
 		{
 			switch (_views.Current)
 			{
@@ -542,7 +542,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private void ShowSpyShieldRunningStatus()
 		{
 			bool isRunning = UIHelper.IsServiceRunning();
-			this.imgHomeSpyShiled.Image = isRunning ? this.imgGreen : this.imgRed;
+			this.imgHomeSpyShield.Image = isRunning ? this.imgGreen : this.imgRed;
 			this.lblHomeSpyShield.Text = isRunning ? "You are protected by SpyShield™." : "You are not protected by SpyShield™.";
 			this.lblHomeRunSpyShield.Visible = !isRunning;
 		}

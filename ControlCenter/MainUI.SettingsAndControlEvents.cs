@@ -546,7 +546,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 					if (this.EnsureNoActivity())
 					{
 						_views.MovePrevious();
-						this.ActvateView();
+						this.ActivateView();
 					}
 					break;
 
@@ -556,7 +556,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 					if (this.EnsureNoActivity())
 					{
 						_views.MoveNext();
-						this.ActvateView();
+						this.ActivateView();
 					}
 					break;
 
@@ -746,7 +746,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private void HomeVisibleChanged(object sender, System.EventArgs e)
 		{
 			// The service status timer only runs while the home panel is visible.
-			this.tmrSpyShiled.Enabled = this.pnlHome.Visible;
+			this.tmrSpyShield.Enabled = this.pnlHome.Visible;
 		}
 
 		/// <summary>
@@ -1037,7 +1037,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		/// </summary>
 		/// <param name="sender">Event source</param>
 		/// <param name="e">Event source</param>
-		private void UpdateCancekClicked(object sender, System.EventArgs e)
+		private void UpdateCancelClicked(object sender, System.EventArgs e)
 		{
 			this.StopDownload();
 		}

@@ -614,7 +614,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 			}
 			finally {
 				UpdateToolbarState();
-				imgTitle.Image = imgBannerQuarentine;
+				imgTitle.Image = imgBannerQuarantine;
 
 				HideAllPanelExceptThis(pnlBackup);
 
