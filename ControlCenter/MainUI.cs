@@ -53,21 +53,21 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 							// Custom actions have no row of their own in the tree. Only process,
 							// registry and directory actions are shown.
 							if (!(action is ICustomActionInfo)) {
-								IProcessAction proact = action as IProcessAction;
-								IRegistryAction fregact = action as IRegistryAction;
-								IFileSystemAction dirfact = action as IFileSystemAction;
+								IProcessAction processAction = action as IProcessAction;
+								IRegistryAction registryAction = action as IRegistryAction;
+								IFileSystemAction directoryAction = action as IFileSystemAction;
 
 								actionNode = new XpTreeListNode();
 								actionNode.Tag = action;
-								if (proact != null) {
-									if (proact.IsKnown) {
+								if (processAction != null) {
+									if (processAction.IsKnown) {
 										// Known processes are skipped before the node is added, so
 										// a definition whose only actions are known processes gets
 										// no children and is left out of the list below.
 										continue;
 									}
-									actionNode.Text = "Process: " + proact.FileLocation;
-									Icon extractedIcon = UIHelper.GetSmallIcon(proact.FileLocation);
+									actionNode.Text = "Process: " + processAction.FileLocation;
+									Icon extractedIcon = UIHelper.GetSmallIcon(processAction.FileLocation);
 									if (extractedIcon != null) {
 										ilsScanResult.Images.Add(extractedIcon);
 										// The icon was just appended, so its index is the last
@@ -79,14 +79,14 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 										actionNode.ImageIndex = 1;
 									}
 								}
-								else if (fregact != null) {
-									actionNode.Text = "Registry: " + GetRegistryHiveText(fregact.Hive) + "\\" + fregact.Path;
+								else if (registryAction != null) {
+									actionNode.Text = "Registry: " + GetRegistryHiveText(registryAction.Hive) + "\\" + registryAction.Path;
 									actionNode.ImageIndex = 2;
 
-									if (!fregact.Keys.IsEmpty) {
-										for (int k = 0; k < fregact.Keys.Count; k++) {
+									if (!registryAction.Keys.IsEmpty) {
+										for (int k = 0; k < registryAction.Keys.Count; k++) {
 											subActionNode = new XpTreeListNode();
-											subActionNode.Text = fregact.Keys[k].Key + ": " + fregact.Keys[k].Value;
+											subActionNode.Text = registryAction.Keys[k].Key + ": " + registryAction.Keys[k].Value;
 											subActionNode.ImageIndex = 2;
 
 											actionNode.Nodes.Add(subActionNode);
@@ -94,16 +94,16 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 										}
 									}
 								}
-								else if (dirfact != null) {
-									actionNode.Text = "Directory: " + dirfact.Path;
+								else if (directoryAction != null) {
+									actionNode.Text = "Directory: " + directoryAction.Path;
 									actionNode.ImageIndex = 3;
 
-									if (!dirfact.FileEntries.IsEmpty) {
-										for (int k = 0; k < dirfact.FileEntries.Count; k++) {
+									if (!directoryAction.FileEntries.IsEmpty) {
+										for (int k = 0; k < directoryAction.FileEntries.Count; k++) {
 											subActionNode = new XpTreeListNode();
-											subActionNode.Text = "File: " + dirfact.FileEntries[k].Name;
+											subActionNode.Text = "File: " + directoryAction.FileEntries[k].Name;
 
-											Icon extractedIcon = UIHelper.GetSmallIcon(Path.Combine(dirfact.Path, dirfact.FileEntries[k].Name));
+											Icon extractedIcon = UIHelper.GetSmallIcon(Path.Combine(directoryAction.Path, directoryAction.FileEntries[k].Name));
 											if (extractedIcon != null) {
 												ilsScanResult.Images.Add(extractedIcon);
 												subActionNode.ImageIndex = ilsScanResult.Images.Count - 1;
@@ -347,9 +347,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 		private void ViewReport() {
 			for (int i = lvwReport.Items.Count - 1; i > -1; i--) {
 				if (lvwReport.Items[i].Selected) {
-					string fn = lvwReport.Items[i].Tag as string;
-					if (!StringHelper.IsBlank(fn)) {
-						using (ReportViewer frm = new ReportViewer(fn)) {
+					string fileName = lvwReport.Items[i].Tag as string;
+					if (!StringHelper.IsBlank(fileName)) {
+						using (ReportViewer frm = new ReportViewer(fileName)) {
 							frm.ShowDialog(this);
 						}
 					}
@@ -371,9 +371,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 					// The loop walks backwards so RemoveAt does not skip the next item.
 					for (int i = lvwReport.Items.Count - 1; i > -1; i--) {
 						if (lvwReport.Items[i].Selected) {
-							string fn = lvwReport.Items[i].Tag as string;
-							if (!StringHelper.IsBlank(fn)) {
-								ScanEngine.DeleteReportFile(fn);
+							string fileName = lvwReport.Items[i].Tag as string;
+							if (!StringHelper.IsBlank(fileName)) {
+								ScanEngine.DeleteReportFile(fileName);
 								lvwReport.Items.RemoveAt(i);
 							}
 						}
@@ -652,15 +652,15 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 					Cursor = Cursors.WaitCursor;
 
 					// Only the last selected file is restored, even when several are selected.
-					string fn = lvwBackupList.SelectedItems[lvwBackupList.SelectedItems.Count - 1].Tag as string;
-					if (!StringHelper.IsBlank(fn)) {
+					string fileName = lvwBackupList.SelectedItems[lvwBackupList.SelectedItems.Count - 1].Tag as string;
+					if (!StringHelper.IsBlank(fileName)) {
 						// As in StartClean, both handlers are removed first so only the restore
 						// handler gets the engine's progress.
 						CleanEngine.Running -= new RunningEventHandler(CleanEngineCleaning);
 						CleanEngine.Running -= new RunningEventHandler(CleanEngineRestoring);
 						CleanEngine.Running += new RunningEventHandler(CleanEngineRestoring);
 
-						CleanEngine.RestoreQuarantineFile(fn);
+						CleanEngine.RestoreQuarantineFile(fileName);
 					}
 				}
 			}
