@@ -523,10 +523,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		/// <param name="e">Event data</param>
 		private void FormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			bool quitable = this.ShouldQuit();
 			// A cancelled close keeps the form open; otherwise this main form closes, which ends
 			// the application.
-			e.Cancel = !quitable;
+			e.Cancel = !this.ShouldQuit();
 		}
 
 		/// <summary>

@@ -627,16 +627,16 @@ namespace LorroMex.PelveLix.Client.ControlCenter {
 		/// "1.00 MB". Anything of 1 TB or more is shown in TB.
 		/// </summary>
 		private static string FormatFileSize(long fileSize) {
-			if ((decimal)fileSize < 1024) {
+			if (fileSize < 1024) {
 				return StringHelper.Convert(fileSize) + " Byte(s)";
 			}
-			else if ((decimal)fileSize >= 1024 && (decimal)fileSize < 1048576) {
+			else if (fileSize >= 1024 && fileSize < 1048576) {
 				return StringHelper.Convert("#.00", (decimal)fileSize / 1024) + " KB";
 			}
-			else if ((decimal)fileSize >= 1048576 && (decimal)fileSize < 1073741824) {
+			else if (fileSize >= 1048576 && fileSize < 1073741824) {
 				return StringHelper.Convert("#.00", (decimal)fileSize / 1048576) + " MB";
 			}
-			else if ((decimal)fileSize >= 1073741824 && (decimal)fileSize < 1099511627776) {
+			else if (fileSize >= 1073741824 && fileSize < 1099511627776) {
 				return StringHelper.Convert("#.00", (decimal)fileSize / 1073741824) + " GB";
 			}
 			else {
