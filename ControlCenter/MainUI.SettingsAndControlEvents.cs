@@ -40,14 +40,14 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 					{
 						if (this.lvwBackupList.Items[index].Selected)
 						{
-							// The path comes from the item at this index, the one removed after the
+							// The file name comes from the item at this index, the one removed after the
 							// delete.
-							string path = this.lvwBackupList.Items[index].Tag as string;
+							string fileName = this.lvwBackupList.Items[index].Tag as string;
 
-							// A blank path leaves the item in the list and deletes no file.
-							if (!StringHelper.IsBlank(path))
+							// A blank file name leaves the item in the list and deletes no file.
+							if (!StringHelper.IsBlank(fileName))
 							{
-								CleanEngine.DeleteQuarantineFile(path);
+								CleanEngine.DeleteQuarantineFile(fileName);
 								this.lvwBackupList.Items.RemoveAt(index);
 							}
 						}
