@@ -40,14 +40,14 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 					{
 						if (this.lvwBackupList.Items[index].Selected)
 						{
-							// The path comes from the item at this index, the one removed after the
+							// The file name comes from the item at this index, the one removed after the
 							// delete.
-							string path = this.lvwBackupList.Items[index].Tag as string;
+							string fileName = this.lvwBackupList.Items[index].Tag as string;
 
-							// A blank path leaves the item in the list and deletes no file.
-							if (!StringHelper.IsBlank(path))
+							// A blank file name leaves the item in the list and deletes no file.
+							if (!StringHelper.IsBlank(fileName))
 							{
-								CleanEngine.DeleteQuarantineFile(path);
+								CleanEngine.DeleteQuarantineFile(fileName);
 								this.lvwBackupList.Items.RemoveAt(index);
 							}
 						}
@@ -523,10 +523,9 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		/// <param name="e">Event data</param>
 		private void FormClosing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			bool quitable = this.ShouldQuit();
 			// A cancelled close keeps the form open; otherwise this main form closes, which ends
 			// the application.
-			e.Cancel = !quitable;
+			e.Cancel = !this.ShouldQuit();
 		}
 
 		/// <summary>
@@ -546,7 +545,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 					if (this.EnsureNoActivity())
 					{
 						_views.MovePrevious();
-						this.ActvateView();
+						this.ActivateView();
 					}
 					break;
 
@@ -556,7 +555,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 					if (this.EnsureNoActivity())
 					{
 						_views.MoveNext();
-						this.ActvateView();
+						this.ActivateView();
 					}
 					break;
 
@@ -746,7 +745,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		private void HomeVisibleChanged(object sender, System.EventArgs e)
 		{
 			// The service status timer only runs while the home panel is visible.
-			this.tmrSpyShiled.Enabled = this.pnlHome.Visible;
+			this.tmrSpyShield.Enabled = this.pnlHome.Visible;
 		}
 
 		/// <summary>
@@ -1037,7 +1036,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 		/// </summary>
 		/// <param name="sender">Event source</param>
 		/// <param name="e">Event source</param>
-		private void UpdateCancekClicked(object sender, System.EventArgs e)
+		private void UpdateCancelClicked(object sender, System.EventArgs e)
 		{
 			this.StopDownload();
 		}
