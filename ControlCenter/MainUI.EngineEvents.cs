@@ -255,7 +255,7 @@ namespace LorroMex.PelveLix.Client.ControlCenter
 			// Remove the restored quarantine item
 			for (int i = lvwBackupList.Items.Count - 1; i > -1; i--)
 			{
-				// Quarantine items are matched by the file path kept in Tag; only the first match
+				// Quarantine items are matched by the file name kept in Tag; only the first match
 				// is removed.
 				if (StringHelper.IsEqual(lvwBackupList.Items[i].Tag as string, e.QuarantineFile))
 				{
