@@ -49,34 +49,34 @@ namespace LorroMex.PelveLix.Client.Engines
 		private static void RegisterOrUnregister(string filePath, bool unregister)
 		{
 			int libPointer = 0;
-			int handle = 0;
+			int previousMode = 0;
 
 			try
 			{
 				// Suppresses the system critical-error dialog while the library loads. The
-				// previous mode is kept in handle.
-				handle = SafeNativeMethods.SetErrorMode(SafeNativeMethods.SEM_FAILCRITICALERRORS);
+				// previous mode is kept to be set again afterwards.
+				previousMode = SafeNativeMethods.SetErrorMode(SafeNativeMethods.SEM_FAILCRITICALERRORS);
 				libPointer = SafeNativeMethods.LoadLibrary(filePath);
 				
 				// A path that fails to load, or a library without the export, is skipped without
 				// any report to the caller.
 				if(libPointer != 0)
 				{
-					int hookPointer = 0;
+					int procAddress = 0;
 					if(unregister)
 					{
-						hookPointer = SafeNativeMethods.GetProcAddress(libPointer, "DllUnregisterServer");
+						procAddress = SafeNativeMethods.GetProcAddress(libPointer, "DllUnregisterServer");
 					}
 					else
 					{
-						hookPointer = SafeNativeMethods.GetProcAddress(libPointer, "DllRegisterServer");
+						procAddress = SafeNativeMethods.GetProcAddress(libPointer, "DllRegisterServer");
 					}
 					
-					if(hookPointer != 0)
+					if(procAddress != 0)
 					{
 						// CallWindowProc is used only to call the export's address. Its return
 						// value is discarded, so a failed registration is not detected.
-						SafeNativeMethods.CallWindowProc(hookPointer, 0, 0, 0, 0);
+						SafeNativeMethods.CallWindowProc(procAddress, 0, 0, 0, 0);
 					}
 				}
 			}
@@ -95,7 +95,7 @@ namespace LorroMex.PelveLix.Client.Engines
 
 				// Runs whether or not loading succeeded, so the error mode set above does not stay
 				// in effect.
-				SafeNativeMethods.SetErrorMode(handle);
+				SafeNativeMethods.SetErrorMode(previousMode);
 				SafeNativeMethods.SetErrorMode(0);
 			}			
 		}
