@@ -35,15 +35,15 @@ namespace LorroMex.PelveLix.Client.Engines
 			// Get deleted existing definition file.
 			DataHelper.DeleteDefinitionFile();
 
-			// Encrypte Definitions.dat and setting file if install location is specified.
+			// Encrypt Definitions.dat and setting file if install location is specified.
 			string dir = this.Context.Parameters["TargetDir"];
 			// Encryption is skipped when no install location was passed to the installer.
 			if (!StringHelper.IsBlank(dir))
 			{
-				// Encrypte Definitions.dat file.
-				EncrypteFile( Path.Combine(dir, "Definitions.dat") );
-				// Encrypte setting file.
-				EncrypteFile( Path.Combine(dir, "setting.config") );
+				// Encrypt Definitions.dat file.
+				EncryptFile( Path.Combine(dir, "Definitions.dat") );
+				// Encrypt setting file.
+				EncryptFile( Path.Combine(dir, "setting.config") );
 			}
 		}
 
@@ -88,7 +88,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			}
 		}
 
-		private static void EncrypteFile(string file)
+		private static void EncryptFile(string file)
 		{
 			try
 			{
@@ -267,7 +267,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			public static extern void GetWindowText(int hWnd, StringBuilder buffer, int nMaxCount);
 
 			[DllImport("User32.dll", CharSet=CharSet.Auto)]
-			public static extern int GetClassName(IntPtr hWnd, StringBuilder lpFileName, int cchFileNameMax);
+			public static extern int GetClassName(IntPtr hWnd, StringBuilder lpClassName, int nMaxCount);
 
 			[DllImport("User32.dll", CharSet=CharSet.Auto)]
 			public static extern int PostMessage(IntPtr hWnd, int msg, int wParam, int lParam);
