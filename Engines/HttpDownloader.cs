@@ -289,7 +289,7 @@ namespace LorroMex.PelveLix.Client.Engines
 				if(contentLength >= 0 && contentLength <= Int32.MaxValue)
 				{
 					webRequestInfo.dataLength = contentLength;
-					webRequestInfo.dataBufferFast = new byte[Math.Min(contentLength, (long) HttpDownloadInfo.BUFFER_SIZE)];
+					webRequestInfo.dataBufferFast = new byte[Math.Min(contentLength, HttpDownloadInfo.BUFFER_SIZE)];
 				}
 				else
 				{
@@ -407,7 +407,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			{
 				// The int cast holds because fast mode only runs while bytesProcessed ≤ dataLength
 				// ≤ Int32.MaxValue.
-				info.dataBufferSlow = new ArrayList((int) Math.Max(info.bytesProcessed, (long) HttpDownloadInfo.BUFFER_SIZE));
+				info.dataBufferSlow = new ArrayList((int) Math.Max(info.bytesProcessed, HttpDownloadInfo.BUFFER_SIZE));
 				for(long loop=0; loop<info.bytesProcessed; loop++)
 				{
 					info.dataBufferSlow.Add(info.dataBufferFast[loop]);

@@ -69,7 +69,7 @@ namespace LorroMex.PelveLix.Client.Engines
 			// Forcing ORs EWX_FORCE (4) into the flags; for example Reboot 2 becomes 6.
 			if(force)
 			{
-				option |= (int)SafeNativeMethods.EWX_FORCE;
+				option |= SafeNativeMethods.EWX_FORCE;
 			}
 
 			// On NT-based systems the shutdown privilege must be enabled in the process token
