@@ -265,13 +265,13 @@ namespace LorroMex.PelveLix.Client.Engines
 				WebResponse webResponse = webRequest.EndGetResponse(ar);
 				
 				// handle Content-length.
-				string ContentLength = webResponse.Headers["Content-Length"];
+				string contentLengthHeader = webResponse.Headers["Content-Length"];
 				long contentLength = -1;
-				if(!StringHelper.IsBlank(ContentLength))
+				if(!StringHelper.IsBlank(contentLengthHeader))
 				{
 					try
 					{
-						contentLength = Convert.ToInt64(ContentLength, CultureInfo.InvariantCulture);
+						contentLength = Convert.ToInt64(contentLengthHeader, CultureInfo.InvariantCulture);
 					}
 					catch(FormatException)
 					{
